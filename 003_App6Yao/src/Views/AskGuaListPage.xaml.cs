@@ -1,0 +1,53 @@
+using App6Yao.ViewModels;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using System;
+using System.Net.Http.Json;
+using System.Text.Json;
+
+
+namespace App6Yao.Views;
+
+public partial class AskGuaListPage
+{
+
+    private AskGuaListModel _viewModel;
+
+
+    public AskGuaListPage()
+    {
+        // Spins on the calling thread until a token is set; constructing this page before sign-in
+        // completes blocks that thread, and the binding context, UI and event subscription below
+        // only exist after the loop exits.
+        do
+        {
+
+        } while (String.IsNullOrEmpty(Entity.StatisticalEntity.Token));
+        BindingContext = _viewModel = new AskGuaListModel();
+        InitializeComponent();
+        // Each construction adds another handler, so every instance reloads its list on each
+        // App.ChangeNum.
+        App.ChangeNum += App_ChangeAsk; // 初次订阅事件
+
+    }
+    private async void App_ChangeAsk()
+    {
+
+        await _viewModel.ExecuteLoadItemsCommand();
+    }
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+
+        _viewModel.OnAppearing();
+    }
+
+    private void Button_Clicked(object sender, EventArgs e)
+    {
+        _viewModel.PreviousPage(null);
+    }
+    private void Button_Clicked_1(object sender, EventArgs e)
+    {
+        _viewModel.NextPag(null);
+    }
+}
