@@ -6,7 +6,7 @@ using RestSharp;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using WpfDiviner;
+using APIServeric.api;
 using AppEntity;
 
 namespace APIServeric

@@ -1,10 +1,8 @@
-using App6Yao.ApiServices;
 using Entity;
 using Entity.ApiResult;
 using System.Collections.ObjectModel;
 using App6Yao.Resources.Strings;
 using Newtonsoft.Json;
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 

@@ -1,4 +1,3 @@
-using App6Yao.Models;
 using App6Yao.ViewModels;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
@@ -8,8 +7,48 @@ using MauiApplication = Microsoft.Maui.Controls.Application;
 
 namespace App6Yao.Views;
 
+[QueryProperty(nameof(ItemId), "ItemId")]
 public partial class GuDetailPage : ContentPage
-{ 
+{
+    private GuaExample example = new GuaExample();
+    private int itemId;
+    private readonly string replyhint = "回复";
+    private readonly GuDetailModel _viewModel;
+    /// <summary>卦辞和爻辞</summary>
+    private string tdyaoci = "", yaoci = "";
+    private PopupSizeConstants PopupSizeConstants { get; } = new PopupSizeConstants(DeviceDisplay.Current);
+    /// <summary>当前用户的角色：1 是解卦的老师</summary>
+    private int AdminId => StatisticalEntity.User.Role;
+
+    public GuDetailPage()
+    {
+        InitializeComponent();
+        BindingContext = _viewModel = new GuDetailModel();
+    }
+
+    public int ItemId
+    {
+        get => itemId;
+        set => itemId = value;
+    }
+
+    protected override async void OnAppearing()
+    {
+        base.OnAppearing();
+        example = await App.businessService.GetGuaExample(itemId);
+        var req = example.Req ?? new ReqEntity();
+        req.guaId = itemId.ToString();
+        var view = await App.businessService.GetGuaView(req);
+        if (view != null)
+        {
+            tdyaoci = view.Text ?? "";
+            yaoci = string.Join("<br/>", view.Yao);
+        }
+        await _viewModel.ExecuteLoadItemsCommand(itemId);
+        await _viewModel.uPRead(itemId, AdminId == 1 ? 1 : 0, 1);
+        await _viewModel.SetexampleId(req, example.IsShowConclusion, example.Conclusion);
+    }
+
     private async void Button_Clicked(object sender, EventArgs e)
     {
         // The reading is fetched again on every tap so the paid state is current; example.AdminId
@@ -48,7 +87,7 @@ public partial class GuDetailPage : ContentPage
             question.AddTime = DateTime.Now; 
             
             // 保存反馈回复实体
-            EntityResult array = await App.businessService.SaveReplygua(question);
+            ReturnJson array = await App.businessService.SaveReplygua(question);
             
             // 如果保存成功，执行加载项目的命令
             if (array.Status == "1")

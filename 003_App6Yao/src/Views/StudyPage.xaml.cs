@@ -1,7 +1,6 @@
 using App6Yao.Resources.Strings;
 using App6Yao.ViewModels;
 using AppEntity;
-using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Maui.Views;
 using System.Timers;
 
