@@ -31,6 +31,7 @@ namespace App6Yao.Platform
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!
                 .Invoke(null, new object[] { (Func<bool>)(() => UiThread.IsCurrent), (Action<Action>)UiThread.Post });
             DispatcherProvider.SetCurrent(new UiDispatcherProvider());
+            Microsoft.Maui.Controls.DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new FontNamedSizes());
         }
 
         static void Set(Type type, string method, object implementation) =>
@@ -203,6 +204,19 @@ namespace App6Yao.Platform
         public IReadOnlyList<string> BuildHistory => new[] { CurrentBuild };
         public bool IsFirstLaunchForVersion(string version) => false;
         public bool IsFirstLaunchForBuild(string build) => false;
+    }
+
+    /// <summary>The sizes a phone gives named font sizes such as "Body".</summary>
+    sealed class FontNamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(Microsoft.Maui.Controls.NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            Microsoft.Maui.Controls.NamedSize.Micro or Microsoft.Maui.Controls.NamedSize.Caption => 12,
+            Microsoft.Maui.Controls.NamedSize.Small => 14,
+            Microsoft.Maui.Controls.NamedSize.Medium or Microsoft.Maui.Controls.NamedSize.Subtitle => 18,
+            Microsoft.Maui.Controls.NamedSize.Large or Microsoft.Maui.Controls.NamedSize.Title => 22,
+            _ => 16
+        };
     }
 
     /// <summary>A phone-sized display.</summary>

@@ -39,8 +39,7 @@ namespace Common.TrueSolarTime
             int b = 2 - a + a / 4;
 
             double julianDay = Math.Floor(365.25 * (year + 4716)) + Math.Floor(30.6001 * (month + 1)) + day + b - 1524.5;
-            // Because the hour is offset by 12, 2000-01-01 12:00:00 returns 2451544.5.
-            double timeFraction = ((hour - 12) / 24.0) + (minute / 1440.0) + (second / 86400.0);
+            double timeFraction = (hour / 24.0) + (minute / 1440.0) + (second / 86400.0);
 
             return julianDay + timeFraction;
         }
