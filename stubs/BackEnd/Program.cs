@@ -244,7 +244,7 @@ public class ChatHub : Hub
     readonly Store store;
     public ChatHub(Store store) { this.store = store; }
 
-    bz_admin? User => store.UserByToken(Context.GetHttpContext()?.Request.Query["access_token"]);
+    bz_admin? User => Context.GetHttpContext()?.Items["user"] as bz_admin;
 
     public override async Task OnConnectedAsync()
     {
