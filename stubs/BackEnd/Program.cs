@@ -159,7 +159,6 @@ app.MapGet("/api/Gua/GetStatistical", (HttpContext c) =>
     {
         GuaCount = mine.Count,
         AskCount = store.Examples.Count(e => mine.Contains(e.id) && e.IsAsk == 1),
-        ReplyCount = replies.Count,
         UnreadCount = replies.Count(r => r.IsRead == 0 && r.Who == 0),
         Available = Me(c).Available
     };

@@ -4,7 +4,6 @@ namespace AppEntity
     public class AppVersion
     {
         public string? VersionDetail { get; set; }
-        public string? DownloadUrl { get; set; }
         public string? Price1 { get; set; }
         public string? Price3 { get; set; }
     }
@@ -12,6 +11,5 @@ namespace AppEntity
     public class Result
     {
         public string? Status { get; set; }
-        public string? Msg { get; set; }
     }
 }

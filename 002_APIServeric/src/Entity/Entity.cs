@@ -12,7 +12,6 @@ namespace Entity
 
         public int GuaCount { get; set; }
         public int AskCount { get; set; }
-        public int ReplyCount { get; set; }
         public int UnreadCount { get; set; }
         public int Available { get; set; }
     }
@@ -28,7 +27,6 @@ namespace Entity
     public class ReturnJson
     {
         public string? Status { get; set; }
-        public string? Msg { get; set; }
         public object? Data { get; set; }
     }
 
