@@ -127,7 +127,7 @@ app.MapPost("/api/Gua/GetGuPageAsk", async (HttpContext c) =>
     var f = await Form(c.Request);
     return Store.Page(store.Examples.Where(e => e.IsAsk == 1 && (Me(c).Role == 1 || e.AdminId == Me(c).id)).Reverse(), Int(f, "pageIndex"), Int(f, "pageSize"));
 });
-app.MapPost("/api/Gua/UpExamplsAsk", async (HttpContext c) => store.Update(Me(c), Int(await Form(c.Request), "eid"), e => e.IsAsk = 1));
+app.MapPost("/api/Gua/UpExamplsAsk", async (HttpContext c) => { var f = await Form(c.Request); return store.Update(Me(c), Int(f, "eid"), e => e.IsAsk = 1); });
 app.MapPost("/api/Gua/ExampDelete", async (HttpContext c) =>
 {
     var e = store.Example(Me(c), Int(await Form(c.Request), "eid"));

@@ -47,6 +47,7 @@ namespace App6Yao.Platform
                 ((Application)app).ModalPushed += (_, e) => Appear(e.Modal);
                 DependencyService.RegisterSingleton<IUpdateService>(new UpdateDownloader());
                 Shell = (Shell)window.Page!;
+                Appear(Shell);
                 return Task.FromResult(Shell);
             });
         }

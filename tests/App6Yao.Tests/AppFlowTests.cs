@@ -1,0 +1,155 @@
+using App6Yao;
+using App6Yao.Platform;
+using App6Yao.ViewModels;
+using App6Yao.Views;
+using Entity;
+using Microsoft.Maui.Controls;
+using Xunit;
+using static TheApp;
+
+[Collection("app")]
+public class AppFlowTests
+{
+    [Fact]
+    public async Task LoginPopupRefusesAWrongPasswordAndSignsInWithTheRightOne()
+    {
+        await SignIn(null);
+        var my = await Run(() => Task.FromResult((MyPageModel)Head.OpenTab(3).BindingContext));
+        await Run(async () =>
+        {
+            Assert.Equal("用户登录", my.IsloginOut);
+            my.IsloginOutCommand.Execute(null);
+            await Task.Yield();
+            var login = Popup<LoginPage>();
+            login.FindByName<Entry>("entryUserName").Text = "demo";
+            login.FindByName<Entry>("entryPassword").Text = "wrong";
+            Tap(login, "OKText");
+        });
+        await Until(() => LastAlert().Contains("用户名密码不正确"), "the refusal");
+        Assert.Equal(3, App.user.Role);
+
+        await Run(async () =>
+        {
+            my.IsloginOutCommand.Execute(null);
+            await Task.Yield();
+            var login = Popup<LoginPage>();
+            login.FindByName<Entry>("entryUserName").Text = "demo";
+            login.FindByName<Entry>("entryPassword").Text = "demo123";
+            Tap(login, "OKText");
+        });
+        await Until(() => App.user.UserName == "demo" && my.UserName.EndsWith("demo"), "the signed-in user on the my page");
+        Assert.Equal("设置", my.IsloginOut);
+        await Until(() => my.statisticalEntity != null, "the user's statistics");
+    }
+
+    [Fact]
+    public async Task SavingAReadingChecksTheFormThenListsItAndShowsTheReading()
+    {
+        await SignIn("demo", "demo123");
+        var credits = await Run(async () => (await App.businessService.GetStatistical()).Available);
+        var (form, records) = await Run(() => Task.FromResult(((SaveGuaModel)Head.OpenTab(0).BindingContext, (YaoGuaRecordModel)Head.OpenTab(1).BindingContext)));
+        await Until(() => !records.IsBusy, "the records list");
+        var before = records.Items.Count;
+        await Run(async () =>
+        {
+            form.SaveNetCommand.Execute(null);
+            await Task.Delay(50);
+        });
+        Assert.Contains("把您大名写上", LastAlert());
+
+        await Run(async () =>
+        {
+            form.RequestEntity.txtName = "张三";
+            form.RequestEntity.txtNL = 30;
+            form.RequestEntity.inpzs = "今年换工作好吗";
+            form.SelectedFirstLevelItem = form.FirstLevelItems[2];
+            form.SelectedSecondLevelItem = form.SecondLevelItems[0];
+            form.SaveNetCommand.Execute(null);
+            await Task.Yield();
+        });
+        await Until(() => Head.Shell.CurrentPage is ShowPage { BindingContext: GuaView }, "the computed reading");
+        await Until(() => records.Items.Count == before + 1, "the new record in the list");
+        Assert.Equal("今年换工作好吗", records.Items[0].Req!.inpzs);
+        Assert.Equal(Math.Max(0, credits - 1), await Run(async () => (await App.businessService.GetStatistical()).Available));
+    }
+
+    static ReqEntity Reading(string question) =>
+        new() { txtName = "张三", rdoSex = "1", txtNL = 30, inpzs = question, whyarea = 3, whyareaName = "事业", Zguanzhu = "成败", IsShowConclusion = 1 };
+
+    [Fact]
+    public async Task ARecordShowsItsConclusionAndTakesRepliesMarkedReadAndLive()
+    {
+        await SignIn("demo", "demo123");
+        var teacher = await OtherUser.SignIn("teacher", "teacher123");
+        var id = await Run(async () =>
+        {
+            var saved = int.Parse((await App.businessService.SaveGua(Reading("合同能签成吗"))).Status!);
+            await App.businessService.UpExamplsAsk(saved);
+            return saved;
+        });
+        await teacher.Post("api/Gua/SaveReplygua", new { Guaid = id, Who = 0, IsRead = 0, TheContent = "世爻旺相" });
+        Assert.Equal(1, await Run(async () => (await App.businessService.GetStatistical()).UnreadCount));
+
+        var page = await Run(() => Head.GoTo($"GuDetailPage?ItemId={id}"));
+        var detail = (GuDetailModel)page.BindingContext;
+        await Until(() => detail.StrHtml?.Contains("合同能签成吗") == true && detail.IsWebViewVisible && detail.ReplyguaItems.Count == 1, "the conclusion and the teacher's reply");
+        await Until(async () => (await App.businessService.GetStatistical()).UnreadCount == 0, "the reply marked read");
+
+        await Run(async () => { detail.IsSwitchToggled = false; await Task.Yield(); });
+        await Until(async () => (await App.businessService.GetGuaExample(id)).IsShowConclusion == 0 && !detail.IsWebViewVisible, "the conclusion hidden");
+
+        Head.PromptAnswers.Enqueue("谢谢老师");
+        await Run(async () => { Tap(page, "回复"); await Task.Yield(); });
+        await Until(() => detail.ReplyguaItems.Any(r => r.TheContent == "谢谢老师" && r.Who == 1), "the user's reply");
+        await Until(() => teacher.Received.Any(m => m[1] == "谢谢老师" && m[2] == id.ToString()), "the notice to the teacher");
+
+        // The teacher answers from another phone; the message makes the open page reload its replies.
+        await teacher.Post("api/Gua/SaveReplygua", new { Guaid = id, Who = 0, IsRead = 0, TheContent = "应期在秋" });
+        await teacher.Send("2", "应期在秋", id);
+        await Until(() => detail.ReplyguaItems.Any(r => r.TheContent == "应期在秋"), "the live reply");
+    }
+
+    [Fact]
+    public async Task AskedReadingsListPagesAndGrowsWhenAMessageArrives()
+    {
+        await SignIn("teacher", "teacher123");
+        var demo = await OtherUser.SignIn("demo", "demo123");
+        var total = await Run(async () => (await App.businessService.GetIGetGuPageAsk(1, 1000)).Items.Count);
+        for (; total < 11; total++) await demo.Ask("第" + total + "问");
+
+        var page = await Run(() => Head.GoTo("AskGuaListPage"));
+        var list = (AskGuaListModel)page.BindingContext;
+        await Until(() => list.Items.Count == 10, "the first page");
+        await Run(async () => { Click(page, "Button_Clicked_1"); await Task.Yield(); });
+        await Until(() => list.Items.Count == total - 10, "the second page");
+
+        var id = await demo.Ask("新的问卦");
+        await demo.Send("1", "有新的问卦", id);
+        await Until(() => list.Items.Count == total + 1 - 10, "the list reloaded by the message");
+        await Run(async () => { Click(page, "Button_Clicked"); await Task.Yield(); });
+        await Until(() => list.Items.Count == 10 && list.Items[0].id == id, "the newest reading first on page one");
+    }
+
+    [Fact]
+    public async Task PayPopupOpensThePaymentLinkAndTellsTheTeacher()
+    {
+        await SignIn("demo", "demo123");
+        var teacher = await OtherUser.SignIn("teacher", "teacher123");
+        var id = await Run(async () => int.Parse((await App.businessService.SaveGua(Reading("能否升职"))).Status!));
+        var page = await Run(() => Head.GoTo($"GuDetailPage?ItemId={id}"));
+        await Run(async () => { Tap(page, "回复"); await Task.Yield(); });
+        await Until(() => Head.Shell.Navigation.ModalStack.Count > 0, "the pay popup");
+        var pay = await Run(() => Task.FromResult((PayPageViewModel)Popup<PayPage>().BindingContext));
+        await Until(() => pay.TeacherPriceText?.StartsWith("66￥") == true && pay.AiPriceText?.StartsWith("6￥") == true, "the prices");
+        await Run(async () =>
+        {
+            pay.IsAiSelected = false;
+            pay.IsTeacherSelected = true;
+            Tap(Popup<PayPage>(), "支付宝");
+            await Task.Yield();
+        });
+        await Until(() => Head.Shell.Navigation.ModalStack.Count == 0, "the popup closed");
+        Assert.Equal(new Uri($"{BaseUrl}api/Ailpay/PayH5?guaId={id}&TotalAmount=66"), Essentials.Opened.Last());
+        await Until(() => teacher.Received.Any(m => m[0] == "2" && m[1] == "有新的问卦" && m[2] == id.ToString()), "the notice to the teacher");
+    }
+}
