@@ -152,4 +152,71 @@ public class AppFlowTests
         Assert.Equal(new Uri($"{BaseUrl}api/Ailpay/PayH5?guaId={id}&TotalAmount=66"), Essentials.Opened.Last());
         await Until(() => teacher.Received.Any(m => m[0] == "2" && m[1] == "有新的问卦" && m[2] == id.ToString()), "the notice to the teacher");
     }
+
+    [Fact]
+    public async Task RegisteringRefusesAWrongCaptchaAndSignsInTheNewUser()
+    {
+        await SignIn(null);
+        var form = await Run(async () => (UseerModifyModel)(await Head.GoTo("UseerModifyPage?UserId=0")).BindingContext);
+        await Until(() => form.CaptchaImage is UriImageSource, "the captcha");
+        string Sum() => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(((UriImageSource)form.CaptchaImage!).Uri.OriginalString.Split(',')[1]));
+        var name = "u" + Guid.NewGuid().ToString("N")[..8];
+        await Run(async () =>
+        {
+            (form.UserName, form.Password, form.ConfirmPassword) = (name, "pw123456", "pw123456");
+            var terms = System.Text.RegularExpressions.Regex.Matches(Sum(), @"(\d+) \+ (\d+)")[0].Groups;
+            form.UserAnswer = (int.Parse(terms[1].Value) + int.Parse(terms[2].Value) + 1).ToString();
+            form.SaveUseriInfCommand.Execute(null);
+            await Task.Yield();
+        });
+        await Until(() => LastAlert().Contains("验证码不正确") && form.UserAnswer == "", "the refusal and a new captcha");
+        await Run(async () =>
+        {
+            var terms = System.Text.RegularExpressions.Regex.Matches(Sum(), @"(\d+) \+ (\d+)")[0].Groups;
+            form.UserAnswer = (int.Parse(terms[1].Value) + int.Parse(terms[2].Value)).ToString();
+            form.SaveUseriInfCommand.Execute(null);
+            await Task.Yield();
+        });
+        await Until(() => App.user.UserName == name && App.user.Role == 2, "the new user signed in");
+    }
+
+    [Fact]
+    public async Task AQuizIsAnsweredGradedListedAndDeleted()
+    {
+        await SignIn("demo", "demo123");
+        var study = await Run(() => Task.FromResult(Head.OpenTab(2)));
+        await Run(async () => { study.FindByName<Button>("Button1").SendClicked(); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is QuizPage { BindingContext: QuizViewModel }, "the quiz");
+        var page = Head.Shell.CurrentPage;
+        var quiz = (QuizViewModel)page.BindingContext;
+        var answers = new Dictionary<string, string[]> { ["乾卦的卦象是？"] = new[] { "天" }, ["下列哪些是阳卦？"] = new[] { "震", "坎" }, ["生我者为？"] = new[] { "兄弟" } };
+        await Run(async () =>
+        {
+            for (var i = 0; i < quiz.TotalQuestions; i++)
+            {
+                foreach (var option in answers[quiz.CurrentQuestion.Content!])
+                {
+                    var text = $"{quiz.CurrentQuestion.Options.First(o => o.Content == option).OptionKey}. {option}";
+                    if (quiz.IsSingleChoice) page.GetVisualTreeDescendants().OfType<RadioButton>().First(r => r.Content?.ToString() == text).IsChecked = true;
+                    else page.GetVisualTreeDescendants().OfType<LabeledCheckBox>().First(c => c.Text == text).IsChecked = true;
+                }
+                await Task.Yield();
+                if (i < quiz.TotalQuestions - 1) quiz.NextCommand.Execute(null);
+            }
+            quiz.PreviousCommand.Execute(null);
+            Assert.Equal(new[] { true, false, true, false }, quiz.MultiSelected);
+            quiz.NextCommand.Execute(null);
+            quiz.SubmitQuizCommand.Execute(null);
+        });
+        await Until(() => Head.Shell.CurrentPage is QuizResultPage { BindingContext: QuizResultModel }, "the result");
+        var result = (QuizResultModel)Head.Shell.CurrentPage.BindingContext;
+        Assert.Equal(2, result.quizResult.CorrectCount);
+        Assert.Contains(result.QuestionResults, q => q.SelectedOptionsTxT == "A: 兄弟" && q.CorrectOptionsTxT == "B: 父母");
+
+        var mine = await Run(async () => (QuizMyModel)(await Head.GoTo("QuizMyPage")).BindingContext);
+        await Until(() => mine.QuizSessions.Any(s => s.SessionId == result.quizResult.SessionId), "the quiz in my list");
+        var count = mine.QuizSessions.Count;
+        await Run(async () => { mine.DeleteCommand.Execute(mine.QuizSessions.First(s => s.SessionId == result.quizResult.SessionId)); await Task.Yield(); });
+        await Until(() => mine.QuizSessions.Count == count - 1, "the quiz deleted");
+    }
 }
