@@ -4,6 +4,7 @@ using App6Yao.ViewModels;
 using App6Yao.Views;
 using Entity;
 using Microsoft.Maui.Controls;
+using CommunityToolkit.Maui.Views;
 using Xunit;
 using static TheApp;
 
@@ -218,5 +219,33 @@ public class AppFlowTests
         var count = mine.QuizSessions.Count;
         await Run(async () => { mine.DeleteCommand.Execute(mine.QuizSessions.First(s => s.SessionId == result.quizResult.SessionId)); await Task.Yield(); });
         await Until(() => mine.QuizSessions.Count == count - 1, "the quiz deleted");
+    }
+
+    [Fact]
+    public async Task MyPageFindsTheNewerVersionDownloadsItAndTakesFeedback()
+    {
+        await SignIn("demo", "demo123");
+        var my = await Run(async () =>
+        {
+            var model = (MyPageModel)Head.Appear(new MyPage()).BindingContext;
+            await model.InitTasks;
+            return model;
+        });
+        Assert.True(my.IsUpapp);
+        Assert.NotNull(my.statisticalEntity);
+        await Run(async () => { my.GoUpAppCommand.Execute(null); await Task.Delay(200); Tap(Popup<UpApp>(), "更新"); });
+        await Until(() => !Head.Shell.Navigation.ModalStack.Any(p => ((ContentPage)p).Content is UpApp), "the update popup closed");
+        Assert.True(new FileInfo(Path.Combine(FileSystem.CacheDirectory, AppInfo.PackageName + ".apk")).Length > 0);
+
+        var sent = await Run(async () =>
+        {
+            var feedback = new FeedbackPage();
+            var closed = Head.Shell.ShowPopupAsync(feedback);
+            await Task.Yield();
+            feedback.FindByName<Editor>("FeedbackEditor").Text = "希望加上农历";
+            Tap(feedback, "OKText");
+            return await closed;
+        });
+        Assert.Equal(true, sent);
     }
 }

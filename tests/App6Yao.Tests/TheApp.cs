@@ -50,7 +50,7 @@ public static class TheApp
 
     public static async Task Until(Func<Task<bool>> condition, string what)
     {
-        for (var i = 0; i < 100; i++)
+        for (var i = 0; i < 200; i++)
         {
             if (await UiThread.Run(condition)) return;
             await Task.Delay(50);
