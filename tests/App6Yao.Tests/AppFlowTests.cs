@@ -16,28 +16,21 @@ public class AppFlowTests
     {
         await SignIn(null);
         var my = await Run(() => Task.FromResult((MyPageModel)Head.OpenTab(3).BindingContext));
-        await Run(async () =>
+        Task LogIn(string password) => Run(async () =>
         {
-            Assert.Equal("用户登录", my.IsloginOut);
             my.IsloginOutCommand.Execute(null);
             await Task.Yield();
             var login = Popup<LoginPage>();
             login.FindByName<Entry>("entryUserName").Text = "demo";
-            login.FindByName<Entry>("entryPassword").Text = "wrong";
+            login.FindByName<Entry>("entryPassword").Text = password;
             Tap(login, "OKText");
         });
+        Assert.Equal("用户登录", my.IsloginOut);
+        await LogIn("wrong");
         await Until(() => LastAlert().Contains("用户名密码不正确"), "the refusal");
         Assert.Equal(3, App.user.Role);
 
-        await Run(async () =>
-        {
-            my.IsloginOutCommand.Execute(null);
-            await Task.Yield();
-            var login = Popup<LoginPage>();
-            login.FindByName<Entry>("entryUserName").Text = "demo";
-            login.FindByName<Entry>("entryPassword").Text = "demo123";
-            Tap(login, "OKText");
-        });
+        await LogIn("demo123");
         await Until(() => App.user.UserName == "demo" && my.UserName.EndsWith("demo"), "the signed-in user on the my page");
         Assert.Equal("设置", my.IsloginOut);
         await Until(() => my.statisticalEntity != null, "the user's statistics");
@@ -160,21 +153,25 @@ public class AppFlowTests
         await SignIn(null);
         var form = await Run(async () => (UseerModifyModel)(await Head.GoTo("UseerModifyPage?UserId=0")).BindingContext);
         await Until(() => form.CaptchaImage is UriImageSource, "the captcha");
-        string Sum() => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(((UriImageSource)form.CaptchaImage!).Uri.OriginalString.Split(',')[1]));
+        // The answer a user reads off the captcha picture ("a + b = ?").
+        int Sum()
+        {
+            var picture = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(((UriImageSource)form.CaptchaImage!).Uri.OriginalString.Split(',')[1]));
+            var terms = System.Text.RegularExpressions.Regex.Matches(picture, @"(\d+) \+ (\d+)")[0].Groups;
+            return int.Parse(terms[1].Value) + int.Parse(terms[2].Value);
+        }
         var name = "u" + Guid.NewGuid().ToString("N")[..8];
         await Run(async () =>
         {
             (form.UserName, form.Password, form.ConfirmPassword) = (name, "pw123456", "pw123456");
-            var terms = System.Text.RegularExpressions.Regex.Matches(Sum(), @"(\d+) \+ (\d+)")[0].Groups;
-            form.UserAnswer = (int.Parse(terms[1].Value) + int.Parse(terms[2].Value) + 1).ToString();
+            form.UserAnswer = (Sum() + 1).ToString();
             form.SaveUseriInfCommand.Execute(null);
             await Task.Yield();
         });
         await Until(() => LastAlert().Contains("验证码不正确") && form.UserAnswer == "", "the refusal and a new captcha");
         await Run(async () =>
         {
-            var terms = System.Text.RegularExpressions.Regex.Matches(Sum(), @"(\d+) \+ (\d+)")[0].Groups;
-            form.UserAnswer = (int.Parse(terms[1].Value) + int.Parse(terms[2].Value)).ToString();
+            form.UserAnswer = Sum().ToString();
             form.SaveUseriInfCommand.Execute(null);
             await Task.Yield();
         });
