@@ -42,6 +42,52 @@ public class CommonTests
     }
 
     [Fact]
+    public void DeltaTFollowsItsSegmentTableAndJoinsTheExtension()
+    {
+        // 1950 lies halfway through the 1940 row: 18 - 0.1248*5 - 0.00532*25 + 0.00014*125.
+        Assert.Equal(17.2605, DeltaT.dt_calc(1950), 4);
+        // The extension starts from the last row's value at its start year.
+        Assert.Equal(22.0, DeltaT.dt_calc(2020), 6);
+        Assert.Equal(21.0 / 86400, DeltaT.dt_T(0), 9);
+    }
+
+    static double AngleGap(double a, double b) => Math.Abs((a - b + 540) % 360 - 180);
+
+    [Fact]
+    public void SunLongitudeAndEquationOfTimeMatchPublishedValues()
+    {
+        // Equinox 2000-03-20 07:35 UT and solstice 2000-06-21 01:48 UT.
+        Assert.True(AngleGap(0, test1.CalculateSolarLongitude(test1.CalculateJulianDate(new DateTime(2000, 3, 20, 7, 35, 0)))) < 0.05);
+        Assert.True(AngleGap(90, test1.CalculateSolarLongitude(test1.CalculateJulianDate(new DateTime(2000, 6, 21, 1, 48, 0)))) < 0.05);
+        // Sundials run about 16.4 minutes fast on 3 November and 14.2 minutes slow on 11 February.
+        Assert.Equal(16.4, test1.CalculateEquationOfTime(test1.CalculateJulianDate(new DateTime(2000, 11, 3, 12, 0, 0))), 0);
+        Assert.Equal(-14.2, test1.CalculateEquationOfTime(test1.CalculateJulianDate(new DateTime(2000, 2, 11, 12, 0, 0))), 0);
+        var sundial = test1.CalculateTrueSolarTime(new DateTime(2000, 11, 3, 12, 0, 0), 120, 8);
+        Assert.True(Math.Abs((sundial - new DateTime(2000, 11, 3, 12, 16, 24)).TotalMinutes) < 1);
+    }
+
+    [Theory]
+    [InlineData(2000, 1, 1, "己卯 丙子 戊午 戊午")] // before 立春: still the 己卯 year
+    [InlineData(1949, 10, 1, "己丑 癸酉 甲子 庚午")] // before the J2000 epoch
+    [InlineData(2024, 2, 10, "甲辰 丙寅 甲辰 庚午")] // after 立春 on 2024-02-04
+    public void FourPillarsOfNoonInBeijingMatchTheAlmanac(int year, int month, int day, string pillars)
+    {
+        double fromJ2000 = JD.CalculateJulianDate(new DateTime(year, month, day, 12, 0, 0)) - 2451545 - 8 / 24.0;
+        MingLiBaZi.MingLiBaZiCalc(fromJ2000, 120 * Math.PI / 180, out var y, out var m, out var d, out var h, out var solar, out _);
+        Assert.Equal(pillars, $"{y} {m} {d} {h}");
+        if (year == 2000) // the sundial is about 3.2 minutes slow on 1 January
+            Assert.True(Math.Abs((TimeSpan.Parse(solar) - new TimeSpan(11, 56, 48)).TotalMinutes) < 1);
+    }
+
+    [Fact]
+    public void LocalMeanTimeComesFromTheLongitude()
+    {
+        // 12:00 Beijing is 04:00 UT; 116.46° east adds 7 h 45 min 50 s.
+        var local = TrueSolarTime2.CalculateTrueSolarTime(new DateTime(2000, 1, 1, 12, 0, 0), 116.46);
+        Assert.Equal(new TimeSpan(11, 45, 50), TimeSpan.FromSeconds(Math.Floor(local.TimeOfDay.TotalSeconds)));
+    }
+
+    [Fact]
     public void VoidBranchesOfTheJiaZiDecadeAreXuHai()
     {
         Assert.Equal("戌亥", yaojs.XunKongOperation("甲", "子"));

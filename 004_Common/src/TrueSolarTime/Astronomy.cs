@@ -63,9 +63,9 @@ namespace Common.TrueSolarTime
 		{
 			double[] v = new double[] { 1753470142.0, 6283319653318.0, 5296.74, 0.432, -0.1124, -0.00009 } ;
 
-			// The series is a power series in t / 100 with coefficients scaled by 1e9. The other
+			// The series is a power series in t / 10 (millennia) with coefficients scaled by 1e9. The other
 			// parameters do not affect the result.
-			double t2 = t / 100.0, vt = 0.0;
+			double t2 = t / 10.0, vt = 0.0;
 			for (int i = 0; i < v.Length; i++)
 			{
 				vt = vt + v[i] * Math.Pow(t2, i);
@@ -99,14 +99,15 @@ namespace Common.TrueSolarTime
 		/// <returns></returns>
 		public static double pty_zty2(double t)
 		{
-			double L = (1753470142.0 + 6283319653318.0 * t + 5296.74 * t * t) / 1e9 + Math.PI;
+			double L = (1753470142.0 + 628331965331.8 * t + 52.9674 * t * t) / 1e9 + Math.PI;
 			double[] LB = new double[2];
-			double E = (84381.4088 - 46.836051 * t) / rad;
+			double E = (84381.4088 - 46.836051 * t) / 3600 * rad;
 			LB[0] = XL0_calc(0, 0, t, 5) + Math.PI;
 			LB[1] = 0;
 			LB = llrConv(LB, E);
-			// Dividing the [0, 2π) difference by pi2 gives a fraction of a full circle in [0, 1).
-			return rad2rrad(L - LB[0]) / pi2;
+			// LB[0] is half a circle past the sun, so the [0, 2π) difference less half a circle
+			// gives a signed fraction of a full circle.
+			return rad2rrad(L - LB[0]) / pi2 - 0.5;
 		}
 
 		#endregion
@@ -123,7 +124,7 @@ namespace Common.TrueSolarTime
 			var Td = (1 + E * Td1E);
 			// 光行差常数
 			var ctgTd = -20.49552;
-			return (ctgTd * Td) / rad;
+			return (ctgTd * Td) / 3600 * rad;
 		}
 		#endregion
 
@@ -137,7 +138,7 @@ namespace Common.TrueSolarTime
 				93.27191, 483202.017538, -0.0036825, 1.0/327272.8597757721,
 				125.04452, -1934.136261, 0.0020708, 1.0/450000
 			};
-			double T = t / 100.0, D = 0, M = 0, om = 0;
+			double T = t, D = 0, M = 0, om = 0;
 
 			for (var i = 0; i < coefficient.Length; i += 4)
 			{
@@ -184,7 +185,7 @@ namespace Common.TrueSolarTime
 			double[] v = new double[]{1753470142.0, 6283319653318.0, 5296.74, 0.432, -0.1124, -0.00009};
 			double vt = 0.0;
 
-			double t2 = t / 100.0;
+			double t2 = t / 10.0;
 
 			for (int i = 0; i < v.Length; i++)
 			{
@@ -206,7 +207,7 @@ namespace Common.TrueSolarTime
 		/// <returns></returns>
 		public static double S_aLon(double t, int n)
 		{
-			return E_Lon(t, n) + nutationLon2(t) + gxc_sunLon(t) + Math.PI;
+			return E_Lon(t, n) + nutationLon2(t) + gxc_sunLon(t);
 		}
 		#endregion
 

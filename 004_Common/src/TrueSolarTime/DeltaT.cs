@@ -39,8 +39,8 @@ namespace Common.TrueSolarTime
 		/// <returns>ΔT=TD-UT，单位秒</returns>
 		public static double dt_calc(double y)
         {
-            double y0 = dt_at[(dt_at.Length - 2)];
-            double v0 = dt_at[(dt_at.Length - 1)];
+            double y0 = dt_at[(dt_at.Length - 5)];
+            double v0 = dt_at[(dt_at.Length - 4)];
 
             if (y >= y0)
             {

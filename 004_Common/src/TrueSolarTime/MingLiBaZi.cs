@@ -29,10 +29,10 @@ namespace Common.TrueSolarTime
             // d is the whole day after the shift, and h is the two-hour period index, 0 to 11.
             int d = Int2(jd);
             int h = Int2((jd - d) * 12.0);
-            // yn is an int, so yn / 12 is integer division. Each added constant is a multiple of
-            // 60. It keeps k non-negative so % gives a valid index, and it leaves k % 10 and k %
-            // 12 unchanged.
-            int k = Int2(yn / 12 + 6000000.0);
+            // yn / 12.0 is floored, so months before the epoch fall in the right year. Each added
+            // constant is a multiple of 60. It keeps k non-negative so % gives a valid index, and
+            // it leaves k % 10 and k % 12 unchanged.
+            int k = Int2(yn / 12.0 + 6000000.0);
             bz_jn = GanZhi.Gan[k % 10] + GanZhi.Zhi[k % 12];
             k = yn + 2 + 60000000;
             bz_jy = GanZhi.Gan[k % 10] + GanZhi.Zhi[k % 12];

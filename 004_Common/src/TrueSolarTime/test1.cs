@@ -47,9 +47,9 @@ namespace Common.TrueSolarTime
             double L = (280.46646 + 0.9856474 * n) % 360.0;
             double g = (357.52911 + 0.9856003 * n) % 360.0;
             return (
-                        L + (1.914602 - 0.004817 * n -
-                        0.000014 * n * n) * Math.Sin(DegToRad(g)) +
-                        (0.019993 - 0.000101 * n) *
+                        L + (1.914602 - 0.004817 * n / 36525 -
+                        0.000014 * (n / 36525) * (n / 36525)) * Math.Sin(DegToRad(g)) +
+                        (0.019993 - 0.000101 * n / 36525) *
                          Math.Sin(DegToRad(2 * g)) +
                          0.000290 * Math.Sin(DegToRad(3 * g)) + 360) % 360.0;
         }
@@ -68,7 +68,7 @@ namespace Common.TrueSolarTime
 
             // Multiplying by 4 turns degrees into minutes, since the Earth turns one degree in
             // four minutes.
-            return (L - 0.0057183 - lambda - 1.915 * Math.Sin(DegToRad(g)) - 0.020 * Math.Sin(DegToRad(2 * g)) + y * Math.Sin(DegToRad(2 * lambda)) - 0.040 * Math.Sin(DegToRad(4 * lambda))) * 4;
+            return (L - 0.0057183 - lambda + y * Math.Sin(DegToRad(2 * lambda)) / DegToRad(1) - 0.040 * Math.Sin(DegToRad(4 * lambda))) * 4;
         }
 
         public static double DegToRad(double degree)
