@@ -22,7 +22,7 @@ var app = builder.Build();
 
 // Every route but these needs the bearer token that sign-in issued.
 string[] open = { "/api/Account/LoginingApp", "/api/Account/GetVersion", "/api/Account/UserRegister", "/api/Account/IsExist",
-    "/api/Account/DownLoadApp", "/api/Captcha/", "/api/Ailpay/", "/chat" };
+    "/api/Account/DownLoadApp", "/api/Captcha/", "/api/Ailpay/", "/chat", "/Privacy.html", "/api/Book/" };
 app.Use(async (context, next) =>
 {
     var path = context.Request.Path.Value ?? "";
@@ -42,6 +42,7 @@ async Task<IFormCollection> Form(HttpRequest r) => r.HasFormContentType ? await 
 int Int(IFormCollection f, string key) => int.TryParse(f[key], out var v) ? v : 0;
 
 // Account
+app.MapGet("/Privacy.html", () => Results.Content(store.Privacy, "text/html; charset=utf-8"));
 app.MapGet("/api/Account/GetVersion", () => new ReturnJson { Status = "1", Data = store.Version });
 app.MapPost("/api/Account/LoginingApp", async (HttpRequest r) =>
 {
@@ -267,6 +268,7 @@ public class QuizSession
 public class Store
 {
     public AppVersion Version { get; set; } = new();
+    public string Privacy { get; set; } = "";
     public List<bz_admin> Users { get; set; } = new();
     public List<DivinationtypeEntity> Types { get; set; } = new();
     public List<DivinationtypeItemsEntity> TypeItems { get; set; } = new();

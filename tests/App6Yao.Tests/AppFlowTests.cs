@@ -219,7 +219,7 @@ public class AppFlowTests
     }
 
     [Fact]
-    public async Task MyPageFindsTheNewerVersionDownloadsItAndTakesFeedback()
+    public async Task MyPageFindsTheNewerVersionDownloadsItTakesFeedbackAndShowsThePrivacyPolicy()
     {
         await SignIn("demo", "demo123");
         var my = await Run(async () =>
@@ -244,5 +244,30 @@ public class AppFlowTests
             return await closed;
         });
         Assert.Equal(true, sent);
+
+        await Run(async () => { my.YszcCommand.Execute(null); await Task.Yield(); });
+        Assert.Contains("不提供给第三方", Popup<ShowHtmlPage>().FindByName<Label>("HtmlLabel").Text);
+    }
+
+    [Fact]
+    public async Task StudyListsBooksAndMoreBooksOpensChaptersAndReadsOne()
+    {
+        await SignIn(null);
+        var study = await Run(() => Task.FromResult(Head.OpenTab(2)));
+        await Until(() => ((StudyModel)study.BindingContext).Books.Count == 2, "the study books");
+        await Run(async () => { Click(study, "ImageButton_Clicked"); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is MoreBooksPage, "more books");
+        var more = await Run(() => Task.FromResult(Head.Appear(Head.Shell.CurrentPage)));
+        await Until(() => ((MoreBooksModel)more.BindingContext).Books.Count == 2, "all books");
+        await Run(async () => { more.GetVisualTreeDescendants().OfType<CollectionView>().First().SelectedItem = ((MoreBooksModel)more.BindingContext).Books[0]; await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is ChaptersPage c && c.FindByName<CollectionView>("ChaptersView").ItemsSource is IEnumerable<ChapterEntity> { } list && list.Count() == 2, "the chapters of the first book");
+        await Run(async () =>
+        {
+            var chapters = Head.Shell.CurrentPage.FindByName<CollectionView>("ChaptersView");
+            chapters.SelectedItem = ((IEnumerable<ChapterEntity>)chapters.ItemsSource).First();
+            await Task.Yield();
+        });
+        await Until(() => Head.Shell.CurrentPage is ReadingPage { BindingContext: ReadingViewModel { Title: "乾卦" } }, "the chapter");
+        Assert.Equal("<p>乾：元亨利贞。</p>", ((ReadingViewModel)Head.Shell.CurrentPage.BindingContext).BookContent.Content);
     }
 }

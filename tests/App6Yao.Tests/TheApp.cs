@@ -58,9 +58,11 @@ public static class TheApp
         Assert.Fail("timed out waiting for " + what);
     }
 
-    /// <summary>Signs in with a saved user the way the app does at start, or signs out when name is null.</summary>
+    /// <summary>Closes what earlier steps opened, then signs in with a saved user the way the app does at start, or signs out when name is null.</summary>
     public static Task SignIn(string? name, string? password = null) => Run(async () =>
     {
+        while (Head.Shell.Navigation.ModalStack.Count > 0) await Head.Shell.Navigation.PopModalAsync(false);
+        foreach (var tab in Head.Shell.Items[0].Items) if (tab.Stack.Count > 1) await tab.Navigation.PopToRootAsync(false);
         Preferences.Default.Clear();
         StatisticalEntity.Token = null;
         App6Yao.App.user = new bz_admin { Role = 3 };

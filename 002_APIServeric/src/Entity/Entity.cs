@@ -8,7 +8,8 @@ namespace Entity
         public static string? Token { get; set; }
         public static string BaseUrl { get; set; } = "";
         public static bz_admin User { get; set; } = new bz_admin();
-        public static string PrivacyUrl { get; set; } = "";
+        /// <summary>隐私政策页，在后台服务上</summary>
+        public static string PrivacyUrl => BaseUrl + "Privacy.html";
 
         public int GuaCount { get; set; }
         public int AskCount { get; set; }
