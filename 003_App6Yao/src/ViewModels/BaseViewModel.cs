@@ -40,9 +40,12 @@ namespace App6Yao.ViewModels
         }
 
         /// <summary>弹出隐私政策</summary>
-        public void ShowHtml()
+        public void ShowHtml() => ShowHtml(StatisticalEntity.PrivacyUrl);
+
+        /// <summary>弹出一个网页</summary>
+        public void ShowHtml(string url)
         {
-            var html = GetHTMLByURL(StatisticalEntity.PrivacyUrl);
+            var html = GetHTMLByURL(url);
             Application.Current!.MainPage!.ShowPopup(new Views.ShowHtmlPage(new Views.PopupSizeConstants(DeviceDisplay.Current).Large, html));
         }
 

@@ -320,7 +320,7 @@ namespace App6Yao.ViewModels
         {
 
            var url= "https://about.divination-site.example/grjs.html";
-            Application.Current.MainPage.ShowPopup(new Views.ShowHtmlPage(new Views.PopupSizeConstants(DeviceDisplay.Current).Large, GetHTMLByURL(url)));
+            ShowHtml(url);
         }
         private async void OnLoginSuccess()
         {

@@ -46,10 +46,12 @@ namespace Common.TrueSolarTime
             // negative for earlier dates.
             double L = (280.46646 + 0.9856474 * n) % 360.0;
             double g = (357.52911 + 0.9856003 * n) % 360.0;
+            // The equation of centre's coefficients change per Julian century.
+            double T = n / 36525;
             return (
-                        L + (1.914602 - 0.004817 * n / 36525 -
-                        0.000014 * (n / 36525) * (n / 36525)) * Math.Sin(DegToRad(g)) +
-                        (0.019993 - 0.000101 * n / 36525) *
+                        L + (1.914602 - 0.004817 * T -
+                        0.000014 * T * T) * Math.Sin(DegToRad(g)) +
+                        (0.019993 - 0.000101 * T) *
                          Math.Sin(DegToRad(2 * g)) +
                          0.000290 * Math.Sin(DegToRad(3 * g)) + 360) % 360.0;
         }
