@@ -1,6 +1,6 @@
 // Stand-in for what a MAUI platform head provides: the UI thread and its dispatcher, and the Essentials
 // implementations the app calls (Preferences kept in a JSON file, FileSystem, Launcher, AppInfo,
-// VersionTracking, DeviceDisplay). Init wires them in where a platform head would.
+// VersionTracking, DeviceDisplay) and the permission answers. Init wires them in where a platform head would.
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Text.Json;
@@ -32,6 +32,7 @@ namespace App6Yao.Platform
                 .Invoke(null, new object[] { (Func<bool>)(() => UiThread.IsCurrent), (Action<Action>)UiThread.Post });
             DispatcherProvider.SetCurrent(new UiDispatcherProvider());
             Microsoft.Maui.Controls.DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new FontNamedSizes());
+            PlatformPermissions.Init();
         }
 
         static void Set(Type type, string method, object implementation) =>

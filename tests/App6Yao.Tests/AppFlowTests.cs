@@ -1,4 +1,6 @@
+using System.Globalization;
 using App6Yao;
+using App6Yao.Resources.Strings;
 using App6Yao.Platform;
 using App6Yao.ViewModels;
 using App6Yao.Views;
@@ -269,5 +271,39 @@ public class AppFlowTests
         });
         await Until(() => Head.Shell.CurrentPage is ReadingPage { BindingContext: ReadingViewModel { Title: "乾卦" } }, "the chapter");
         Assert.Equal("<p>乾：元亨利贞。</p>", ((ReadingViewModel)Head.Shell.CurrentPage.BindingContext).BookContent.Content);
+    }
+    [Fact]
+    public async Task SettingsSavesTheLanguageTheNextStartShowsAndSignsOut()
+    {
+        await SignIn("demo", "demo123");
+        var settings = await Run(async () =>
+        {
+            ((MyPageModel)Head.OpenTab(3).BindingContext).GotoSetCommand.Execute(null);
+            await Task.Yield();
+            return Head.Appear(Head.Shell.CurrentPage);
+        });
+        Assert.IsType<SettingsPage>(settings);
+        await Until(() => settings.FindByName<Picker>("PickerLanguage").ItemsSource != null, "the languages");
+        await Run(async () =>
+        {
+            var picker = settings.FindByName<Picker>("PickerLanguage");
+            picker.SelectedItem = picker.ItemsSource.Cast<SettingsPage.LanguageItem>().First(l => l.Name == "en-US");
+            await Task.Yield();
+        });
+        Assert.Equal("en-US", Preferences.Default.Get("languageCode", ""));
+        var (culture, ui, current) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, Application.Current);
+        try
+        {
+            Assert.Equal("Settings", await Run(() => { _ = new App(); return Task.FromResult(AppResources.设置); }));
+        }
+        finally
+        {
+            (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, Application.Current, AppResources.Culture) = (culture, ui, current, null);
+        }
+
+        await Run(async () => { ((SettingsModel)settings.BindingContext).IsloginOutCommand.Execute(null); await Task.Delay(100); });
+        Assert.Equal(3, App.user.Role);
+        Assert.Null(StatisticalEntity.Token);
+        Assert.False(Preferences.Default.ContainsKey("UserName"));
     }
 }
