@@ -150,7 +150,7 @@ public class AppFlowTests
     }
 
     [Fact]
-    public async Task RegisteringRefusesAWrongCaptchaAndSignsInTheNewUser()
+    public async Task RegisteringRefusesAWrongCaptchaSignsInTheNewUserWhoThenChangesTheAccount()
     {
         await SignIn(null);
         var form = await Run(async () => (UseerModifyModel)(await Head.GoTo("UseerModifyPage?UserId=0")).BindingContext);
@@ -178,6 +178,32 @@ public class AppFlowTests
             await Task.Yield();
         });
         await Until(() => App.user.UserName == name && App.user.Role == 2, "the new user signed in");
+
+        // The same user changes the account from the my page.
+        form = await Run(async () =>
+        {
+            ((MyPageModel)Head.OpenTab(3).BindingContext).UseerModifyCommand.Execute(null);
+            await Task.Yield();
+            return (UseerModifyModel)Head.Appear(Head.Shell.CurrentPage).BindingContext;
+        });
+        Assert.Equal((name, App.user.id), (form.UserName, form.UserId));
+        await Until(() => form.CaptchaImage is UriImageSource, "the captcha");
+        await Run(async () =>
+        {
+            (form.Nickname, form.UserAnswer) = ("小王", Sum().ToString());
+            form.SaveUseriInfCommand.Execute(null);
+            await Task.Yield();
+        });
+        await Until(() => LastAlert().Contains("保存 ✓"), "the details saved");
+        await Run(async () =>
+        {
+            (form.Password, form.ConfirmPassword) = ("new78901", "new78901");
+            form.SaveUserPasswordCommand.Execute(null);
+            await Task.Yield();
+        });
+        await Until(() => Preferences.Default.Get("Password", "") == "new78901", "the new password kept");
+        await SignIn(name, "new78901");
+        Assert.Equal("小王", App.user.Nickname);
     }
 
     [Fact]
