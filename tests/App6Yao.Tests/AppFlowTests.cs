@@ -298,6 +298,7 @@ public class AppFlowTests
         await Until(() => Head.Shell.CurrentPage is ReadingPage { BindingContext: ReadingViewModel { Title: "乾卦" } }, "the chapter");
         Assert.Equal("<p>乾：元亨利贞。</p>", ((ReadingViewModel)Head.Shell.CurrentPage.BindingContext).BookContent.Content);
     }
+
     [Fact]
     public async Task SettingsSavesTheLanguageTheNextStartShowsAndSignsOut()
     {
