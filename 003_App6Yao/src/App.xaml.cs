@@ -3,6 +3,7 @@ using AppEntity;
 using Entity;
 using System.Globalization;
 using App6Yao.Resources.Strings;
+using CommunityToolkit.Mvvm.Messaging;
 
 namespace App6Yao
 {
@@ -31,21 +32,32 @@ namespace App6Yao
             businessService = new BusinessService(new HttpRestClient(StatisticalEntity.BaseUrl));
         }
 
-        protected override Window CreateWindow(IActivationState? activationState) => new Window(new AppShell());
+        protected override Window CreateWindow(IActivationState? activationState)
+        {
+            if (Preferences.Default.ContainsKey("Yszc")) return new Window(new AppShell());
+            // 首次启动：先请用户同意用户协议和隐私政策
+            var window = new Window();
+            window.Page = new Views.PrivacyPolicyPage(() =>
+            {
+                Preferences.Default.Set("Yszc", 1);
+                window.Page = new AppShell();
+            });
+            return window;
+        }
 
         public static void OnNumChanged() => ChangeNum?.Invoke();
 
         public static void OnChangeAskChanged() => ChangeNum?.Invoke();
 
-        /// <summary>用保存的账号登录；已有令牌或登录成功时为 true</summary>
+        /// <summary>用保存的账号重新登录，取回当前的用户和可用次数；登录成功时为 true</summary>
         public static async Task<bool> AutoLogin()
         {
-            if (!string.IsNullOrEmpty(StatisticalEntity.Token)) return true;
             if (!Preferences.Default.ContainsKey("UserName")) return false;
             var result = await businessService.Gettocken(Preferences.Default.Get("UserName", ""), Preferences.Default.Get("Password", ""));
             if (result == null) return false;
             user = result;
             if (user.Role != 3) await loginSignalRService();
+            WeakReferenceMessenger.Default.Send(new LoginRefreshMessage());
             return true;
         }
 

@@ -10,22 +10,23 @@ namespace App6Yao
     {
         public MainPage()
         {
-            var model = new SaveGuaModel(new ReqEntity(), false, null!);
-            model.SaveCompleted += OnSaveCompleted;
-            BindingContext = model;
+            BindingContext = NewForm();
             InitializeComponent();
         }
 
-        private void OnSexChanged(object? sender, Microsoft.Maui.Controls.CheckedChangedEventArgs e)
+        /// <summary>每一卦一张新表：SaveGuaModel 只管它填的那一次请求</summary>
+        private SaveGuaModel NewForm()
         {
-            if (e.Value && sender is RadioButton button)
-                ((SaveGuaModel)BindingContext).RequestEntity.rdoSex = (string)button.Value;
+            var model = new SaveGuaModel(new ReqEntity(), false, null!);
+            model.SaveCompleted += OnSaveCompleted;
+            return model;
         }
 
         private async void OnSaveCompleted(string message)
         {
             var parts = message.Split(':');
             if (parts.Length != 2) return;
+            BindingContext = NewForm();
             if (parts[0] == "need_pay")
                 await this.ShowPopupAsync(new PayPage(int.Parse(parts[1])));
             else

@@ -104,7 +104,8 @@ namespace Android.Content
 namespace Android.Content.Res
 {
     public class Resources { public Configuration Configuration { get; } = new(); }
-    public class Configuration { public Java.Util.Locale Locale { get; set; } = new(System.Globalization.CultureInfo.CurrentUICulture.Name); }
+    /// <summary>The device's language: the machine's UI culture, or zh-CN where that has no name.</summary>
+    public class Configuration { public Java.Util.Locale Locale { get; set; } = new(System.Globalization.CultureInfo.CurrentUICulture.Name is { Length: > 0 } name ? name : "zh-CN"); }
 }
 
 namespace Java.Util

@@ -22,7 +22,7 @@ var app = builder.Build();
 
 // Every route but these needs the bearer token that sign-in issued.
 string[] open = { "/api/Account/LoginingApp", "/api/Account/GetVersion", "/api/Account/UserRegister", "/api/Account/IsExist",
-    "/api/Account/DownLoadApp", "/api/Captcha/", "/api/Ailpay/", "/chat", "/Privacy.html", "/api/Book/" };
+    "/api/Account/DownLoadApp", "/api/Captcha/", "/api/Ailpay/", "/Privacy.html", "/api/Book/" };
 app.Use(async (context, next) =>
 {
     var path = context.Request.Path.Value ?? "";
@@ -147,7 +147,7 @@ app.MapPost("/api/Gua/GuaConclusion", (HttpContext c, ReqEntity req) =>
     store.Update(Me(c), int.TryParse(req.guaId, out var id) ? id : 0, e => e.Conclusion = text);
     return new ReturnJson { Status = "1", Data = text };
 });
-app.MapPost("/api/Gua/Getqingshen6Tip", async (HttpRequest r) => { var f = await Form(r); return $"{f["qing"]}·{f["shen"]}"; });
+app.MapPost("/api/Gua/Getqingshen6Tip", async (HttpRequest r) => { var f = await Form(r); return Results.Json($"{f["qing"]}·{f["shen"]}"); });
 app.MapGet("/api/Gua/GetAll8gua", () => store.Gua8);
 app.MapGet("/api/Gua/GetAll64gua", () => store.Gua8.SelectMany(u => store.Gua8, (u, l) => new Gua64 { id = (u.id - 1) * 8 + l.id, Name = u.Name + l.Name, Text = u.Symbol + l.Symbol }));
 app.MapGet("/api/Gua/GetDivinationtypeAll", () => store.Types);
@@ -208,7 +208,7 @@ app.MapPost("/api/Quiz/DeleSession/{id}", (HttpContext c, string id) => { lock (
 // Book
 app.MapGet("/api/Book/GetBooks/{takeCount?}", (int? takeCount) => takeCount > 0 ? store.Books.Take(takeCount.Value) : store.Books);
 app.MapGet("/api/Book/GetChapters/{bookId}", (int bookId) => store.Chapters.Where(c => c.BookId == bookId));
-app.MapPost("/api/Book/GetBookContent/{id}", (int id) => store.Contents.FirstOrDefault(c => c.Id == id) is { } content ? Results.Ok(content) : Results.NotFound());
+app.MapPost("/api/Book/GetBookContent/{chapterId}", (int chapterId) => store.Contents.FirstOrDefault(c => c.MyChapter.Id == chapterId) is { } content ? Results.Ok(content) : Results.NotFound());
 
 // Captcha: a sum to work out, drawn as an SVG data URI.
 app.MapGet("/api/Captcha/GenerateNewCaptcha", () =>

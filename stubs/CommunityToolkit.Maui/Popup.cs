@@ -1,5 +1,6 @@
 // Stand-in for CommunityToolkit.Maui (not served). A popup opens as a modal page over the page that shows it;
-// closing it pops that page, raises Closed and hands the result to whoever awaits ShowPopupAsync.
+// closing it takes that page alone off the modal stack, raises Closed and hands the result to whoever awaits
+// ShowPopupAsync.
 using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
@@ -26,6 +27,8 @@ namespace CommunityToolkit.Maui.Views
     {
         readonly TaskCompletionSource<object?> closed = new();
         internal Page? Host;
+        /// <summary>The navigation of the page that shows the popup.</summary>
+        internal INavigation Owner = null!;
 
         public Size Size { get; set; }
         public bool CanBeDismissedByTappingOutsideOfPopup { get; set; } = true;
@@ -35,7 +38,14 @@ namespace CommunityToolkit.Maui.Views
         public async Task CloseAsync(object? result = null, CancellationToken token = default)
         {
             token.ThrowIfCancellationRequested();
-            if (Host != null && Host.Navigation.ModalStack.Contains(Host)) await Host.Navigation.PopModalAsync(false);
+            if (Host != null && Owner.ModalStack.Contains(Host))
+            {
+                // A popup is no page of the navigation stack: what was pushed over it stays where it is.
+                var above = new Stack<Page>();
+                while (Owner.ModalStack[^1] != Host) above.Push(await Owner.PopModalAsync(false));
+                await Owner.PopModalAsync(false);
+                while (above.Count > 0) await Owner.PushModalAsync(above.Pop(), false);
+            }
             if (!closed.TrySetResult(result)) return;
             Closed?.Invoke(this, new PopupClosedEventArgs(result, false));
         }
@@ -47,7 +57,7 @@ namespace CommunityToolkit.Maui.Views
 
         public static async Task<object?> ShowPopupAsync(this Page page, Popup popup, CancellationToken token = default)
         {
-            popup.Host = new ContentPage { Content = popup };
+            (popup.Host, popup.Owner) = (new ContentPage { Content = popup }, page.Navigation);
             await page.Navigation.PushModalAsync(popup.Host, false);
             return await popup.Result.WaitAsync(token);
         }

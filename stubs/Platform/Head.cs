@@ -1,5 +1,5 @@
 // The platform head's part for App6Yao (stand-in; there is no MAUI platform here): it builds the app through
-// MauiProgram, opens App's window with AppShell, shows pages (raising Appearing as a platform does), and
+// MauiProgram, opens App's window, shows pages (raising Appearing as a platform does), and
 // answers alerts and prompts: they are printed and recorded, and a prompt takes the next queued answer.
 using System.Reflection;
 using Entity;
@@ -14,10 +14,11 @@ namespace App6Yao.Platform
     {
         public static List<string> Alerts { get; } = new();
         public static Queue<string?> PromptAnswers { get; } = new();
-        public static Shell Shell { get; private set; } = null!;
+        public static Window Window { get; private set; } = null!;
+        public static Shell Shell => (Shell)Window.Page!;
 
-        /// <summary>Starts the UI thread and opens App → AppShell on it against the back end at baseUrl.</summary>
-        public static Task<Shell> Start(string baseUrl, string dataDirectory)
+        /// <summary>Starts the UI thread and opens App's window on it against the back end at baseUrl; gives its first page.</summary>
+        public static Task<Page> Start(string baseUrl, string dataDirectory)
         {
             StatisticalEntity.BaseUrl = baseUrl.EndsWith('/') ? baseUrl : baseUrl + "/";
             Essentials.Init(dataDirectory, "1.0.0");
@@ -42,13 +43,23 @@ namespace App6Yao.Platform
                 var app = (IApplication)mauiApp.Services.GetRequiredService<IApplication>();
                 var window = (Window)app.CreateWindow(new ActivationState(context));
                 var alerts = typeof(Window).GetProperty("AlertManager", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window)!;
-                var subscription = alerts.GetType().GetMethod("TryCreateDelegateSubscription", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(alerts, new object[] { context });
-                alerts.GetType().GetField("_subscription", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(alerts, subscription);
+                void ShowAlerts()
+                {
+                    var subscription = alerts.GetType().GetMethod("TryCreateDelegateSubscription", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(alerts, new object[] { context });
+                    alerts.GetType().GetField("_subscription", BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(alerts, subscription);
+                }
+                ShowAlerts();
                 ((Application)app).ModalPushed += (_, e) => Appear(e.Modal);
                 DependencyService.RegisterSingleton<IUpdateService>(new UpdateDownloader());
-                Shell = (Shell)window.Page!;
-                Appear(Shell);
-                return Task.FromResult(Shell);
+                Window = window;
+                window.PropertyChanged += (_, e) =>
+                {
+                    if (e.PropertyName != nameof(Window.Page)) return;
+                    // The window drops the alert handlers once it has taken the new page.
+                    UiThread.Post(ShowAlerts);
+                    Appear(window.Page!);
+                };
+                return Task.FromResult(Appear(window.Page!));
             });
         }
 
@@ -58,9 +69,10 @@ namespace App6Yao.Platform
             Console.WriteLine(text);
         }
 
-        /// <summary>Shows a tab's page, made from its template the first time, and raises its Appearing.</summary>
+        /// <summary>Shows a tab's page, made from its template the first time, and raises its Appearing (the page shown before disappears).</summary>
         public static Page OpenTab(int index)
         {
+            Shell.CurrentPage?.SendDisappearing();
             var content = Shell.Items[0].Items[index].Items[0];
             if (content.Content is not Page page)
             {

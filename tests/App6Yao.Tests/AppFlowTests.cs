@@ -5,6 +5,7 @@ using App6Yao.Platform;
 using App6Yao.ViewModels;
 using App6Yao.Views;
 using Entity;
+using Entity.ApiResult;
 using Microsoft.Maui.Controls;
 using CommunityToolkit.Maui.Views;
 using Xunit;
@@ -17,7 +18,8 @@ public class AppFlowTests
     public async Task LoginPopupRefusesAWrongPasswordAndSignsInWithTheRightOne()
     {
         await SignIn(null);
-        var my = await Run(() => Task.FromResult((MyPageModel)Head.OpenTab(3).BindingContext));
+        var tab = await Run(() => Task.FromResult(Head.OpenTab(3)));
+        var my = (MyPageModel)tab.BindingContext;
         Task LogIn(string password) => Run(async () =>
         {
             my.IsloginOutCommand.Execute(null);
@@ -25,7 +27,7 @@ public class AppFlowTests
             var login = Popup<LoginPage>();
             login.FindByName<Entry>("entryUserName").Text = "demo";
             login.FindByName<Entry>("entryPassword").Text = password;
-            Tap(login, "OKText");
+            Tap(login, "确定");
         });
         Assert.Equal("用户登录", my.IsloginOut);
         await LogIn("wrong");
@@ -33,40 +35,67 @@ public class AppFlowTests
         Assert.Equal(3, App.user.Role);
 
         await LogIn("demo123");
-        await Until(() => App.user.UserName == "demo" && my.UserName.EndsWith("demo"), "the signed-in user on the my page");
+        await Until(() => !Head.Shell.Navigation.ModalStack.Any(p => p is ContentPage { Content: LoginPage }), "the popup closed");
+        await Until(() => (Head.Shell.Navigation.ModalStack.LastOrDefault() ?? Head.Shell.CurrentPage) is MyPage shown
+            && Shows(shown).StartsWith("账号demo 卦例:") && Shows(tab).StartsWith("账号demo 卦例:"), "the signed-in user on the my page");
         Assert.Equal("设置", my.IsloginOut);
-        await Until(() => my.statisticalEntity != null, "the user's statistics");
     }
 
     [Fact]
-    public async Task SavingAReadingChecksTheFormThenListsItAndShowsTheReading()
+    public async Task ReadingsFromTheFormAreStoredAsEnteredAskedWhileCreditsLastListedAndOpened()
     {
-        await SignIn("demo", "demo123");
-        var credits = await Run(async () => (await App.businessService.GetStatistical()).Available);
-        var (form, records) = await Run(() => Task.FromResult(((SaveGuaModel)Head.OpenTab(0).BindingContext, (YaoGuaRecordModel)Head.OpenTab(1).BindingContext)));
-        await Until(() => !records.IsBusy, "the records list");
-        var before = records.Items.Count;
-        await Run(async () =>
-        {
-            form.SaveNetCommand.Execute(null);
-            await Task.Delay(50);
-        });
+        var name = await OtherUser.Register();
+        await SignIn(name, "pw123456");
+        await Run(async () => { Tap(Head.OpenTab(0), "保存"); await Task.Delay(50); });
         Assert.Contains("把您大名写上", LastAlert());
 
-        await Run(async () =>
+        // Two readings in a row, 男 left checked; the first with an item, the second with none.
+        async Task<GuaExample> Save(string question, bool withItem)
         {
-            form.RequestEntity.txtName = "张三";
-            form.RequestEntity.txtNL = 30;
-            form.RequestEntity.inpzs = "今年换工作好吗";
-            form.SelectedFirstLevelItem = form.FirstLevelItems[2];
-            form.SelectedSecondLevelItem = form.SecondLevelItems[0];
-            form.SaveNetCommand.Execute(null);
-            await Task.Yield();
-        });
-        await Until(() => Head.Shell.CurrentPage is ShowPage { BindingContext: GuaView }, "the computed reading");
-        await Until(() => records.Items.Count == before + 1, "the new record in the list");
-        Assert.Equal("今年换工作好吗", records.Items[0].Req!.inpzs);
-        Assert.Equal(Math.Max(0, credits - 1), await Run(async () => (await App.businessService.GetStatistical()).Available));
+            await Run(async () =>
+            {
+                var form = Head.OpenTab(0);
+                Type(form, "称呼", "张三");
+                Type(form, "年龄", "30");
+                Type(form, "把要占的事写上", question);
+                var pickers = form.GetVisualTreeDescendants().OfType<Picker>().ToList();
+                pickers[1].SelectedIndex = 2;
+                if (withItem) pickers[2].SelectedIndex = 0;
+                Tap(form, "保存");
+                await Task.Yield();
+            });
+            await Until(() => Head.Shell.CurrentPage is ShowPage { BindingContext: GuaView }, "the computed reading");
+            var id = ((ShowPage)Head.Shell.CurrentPage).ItemId;
+            await Run(() => Head.Shell.Navigation.PopAsync());
+            return await Run(() => App.businessService.GetGuaExample(id));
+        }
+        var first = await Save("今年换工作好吗", true);
+        var second = await Save("合同能签成吗", false);
+        Assert.Equal(("1", 1, "面试", 1), (first.Req!.rdoSex, first.Req.whyarea1, first.Req.whyareaName1, first.IsAsk));
+        Assert.Equal(("1", 0, null, 0), (second.Req!.rdoSex, second.Req.whyarea1, second.Req.whyareaName1, second.IsAsk));
+        Assert.Equal(0, (await Run(() => App.businessService.GetStatistical())).Available);
+
+        var my = await Run(() => Task.FromResult(Head.OpenTab(3)));
+        await Until(() => Shows(my).Contains("卦例: 2 问卦: 1 未读: 0 可用: 0"), "the statistics now");
+
+        var records = await Run(() => Task.FromResult(Head.OpenTab(1)));
+        var list = records.FindByName<CollectionView>("ItemsListView");
+        await Until(() => Rows(list).Select(Shows).ToList() is [var a, var b]
+            && a.Contains("合同能签成吗") && !a.Contains("已问") && b.Contains("今年换工作好吗") && b.Contains("已问"), "the two readings listed");
+        await Run(async () => { Select(Rows(list)[1]); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is GuDetailPage { ItemId: var id } && id == first.id, "the first reading's detail");
+        await Run(() => Head.Shell.Navigation.PopAsync());
+
+        // Eleven readings: a pull at the top of the list reloads it, it pages on, and a pull goes back.
+        var phone = await OtherUser.SignIn(name, "pw123456");
+        for (var i = 0; i < 9; i++) await phone.Post("api/Gua/Save", new { txtName = "李四", txtNL = 40, inpzs = "第" + i + "问", whyarea = 1, rdoSex = "1" });
+        void Pull() => list.SendScrolled(new ItemsViewScrolledEventArgs { VerticalDelta = -20, VerticalOffset = 0 });
+        await Run(async () => { Pull(); await Task.Yield(); });
+        await Until(() => Rows(list).Count == 10, "the first page");
+        await Run(async () => { Click(records, "Button_Clicked_1"); await Task.Yield(); });
+        await Until(() => Rows(list).Count == 1, "the second page");
+        await Run(async () => { Pull(); await Task.Yield(); });
+        await Until(() => Rows(list).Count == 10, "the first page again");
     }
 
     static ReqEntity Reading(string question) =>
@@ -77,6 +106,7 @@ public class AppFlowTests
     {
         await SignIn("demo", "demo123");
         var teacher = await OtherUser.SignIn("teacher", "teacher123");
+        Assert.Equal("妻财·官鬼", await Run(() => App.businessService.Getqingshen6Tip("妻财", "官鬼")));
         var id = await Run(async () =>
         {
             var saved = int.Parse((await App.businessService.SaveGua(Reading("合同能签成吗"))).Status!);
@@ -89,6 +119,7 @@ public class AppFlowTests
         var page = await Run(() => Head.GoTo($"GuDetailPage?ItemId={id}"));
         var detail = (GuDetailModel)page.BindingContext;
         await Until(() => detail.StrHtml?.Contains("合同能签成吗") == true && detail.IsWebViewVisible && detail.ReplyguaItems.Count == 1, "the conclusion and the teacher's reply");
+        Assert.DoesNotContain("[]", detail.StrHtml); // the conclusion was asked in the device's language
         await Until(async () => (await App.businessService.GetStatistical()).UnreadCount == 0, "the reply marked read");
 
         await Run(async () => { detail.IsSwitchToggled = false; await Task.Yield(); });
@@ -124,6 +155,11 @@ public class AppFlowTests
         await Until(() => list.Items.Count == total + 1 - 10, "the list reloaded by the message");
         await Run(async () => { Click(page, "Button_Clicked"); await Task.Yield(); });
         await Until(() => list.Items.Count == 10 && list.Items[0].id == id, "the newest reading first on page one");
+
+        var rows = await Run(() => Task.FromResult(Rows(page.FindByName<CollectionView>("ItemsListView"))));
+        Assert.Contains("新的问卦", Shows(rows[0]));
+        await Run(async () => { Select(rows[0]); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is GuDetailPage { ItemId: var shown } && shown == id, "the asked reading to answer");
     }
 
     [Fact]
@@ -150,10 +186,11 @@ public class AppFlowTests
     }
 
     [Fact]
-    public async Task RegisteringRefusesAWrongCaptchaSignsInTheNewUserWhoThenChangesTheAccount()
+    public async Task RegisteringRefusesAWrongCaptchaOrPasswordSignsInTheNewUserWhoThenChangesTheAccount()
     {
         await SignIn(null);
-        var form = await Run(async () => (UseerModifyModel)(await Head.GoTo("UseerModifyPage?UserId=0")).BindingContext);
+        var page = await Run(() => Head.GoTo("UseerModifyPage?UserId=0"));
+        var form = (UseerModifyModel)page.BindingContext;
         await Until(() => form.CaptchaImage is UriImageSource, "the captcha");
         // The answer a user reads off the captcha picture ("a + b = ?").
         int Sum()
@@ -163,21 +200,28 @@ public class AppFlowTests
             return int.Parse(terms[1].Value) + int.Parse(terms[2].Value);
         }
         var name = "u" + Guid.NewGuid().ToString("N")[..8];
-        await Run(async () =>
+        Task Submit(string confirm, int answer) => Run(async () =>
         {
-            (form.UserName, form.Password, form.ConfirmPassword) = (name, "pw123456", "pw123456");
-            form.UserAnswer = (Sum() + 1).ToString();
-            form.SaveUseriInfCommand.Execute(null);
+            Type(page, "再输入密码", confirm);
+            Type(page, "请输入计算结果", answer.ToString());
+            page.GetVisualTreeDescendants().OfType<Button>().Last(b => b.Text == "确定").SendClicked();
             await Task.Yield();
         });
+        await Run(async () =>
+        {
+            page.GetVisualTreeDescendants().OfType<Entry>().First().Text = name;
+            Type(page, "输入密码", "pw123456");
+            await Task.Yield();
+        });
+        await Submit("pw123456", Sum() + 1);
         await Until(() => LastAlert().Contains("验证码不正确") && form.UserAnswer == "", "the refusal and a new captcha");
-        await Run(async () =>
-        {
-            form.UserAnswer = Sum().ToString();
-            form.SaveUseriInfCommand.Execute(null);
-            await Task.Yield();
-        });
+        var captcha = form.CaptchaImage;
+        await Submit("pw12345", Sum());
+        await Until(() => LastAlert().Contains("密码 ≠ 确定密码") && form.CaptchaImage != captcha, "the passwords refused and a new captcha");
+        await Submit("pw123456", Sum());
         await Until(() => App.user.UserName == name && App.user.Role == 2, "the new user signed in");
+        var my = await Run(() => Task.FromResult(Head.OpenTab(3)));
+        await Until(() => Shows(my).StartsWith("账号" + name), "the new user on the my page");
 
         // The same user changes the account from the my page.
         form = await Run(async () =>
@@ -235,15 +279,58 @@ public class AppFlowTests
             quiz.SubmitQuizCommand.Execute(null);
         });
         await Until(() => Head.Shell.CurrentPage is QuizResultPage { BindingContext: QuizResultModel }, "the result");
-        var result = (QuizResultModel)Head.Shell.CurrentPage.BindingContext;
-        Assert.Equal(2, result.quizResult.CorrectCount);
+        var resultPage = Head.Shell.CurrentPage;
+        var result = (QuizResultModel)resultPage.BindingContext;
+        Assert.Equal("得分: 2/3", Shows(resultPage));
         Assert.Contains(result.QuestionResults, q => q.SelectedOptionsTxT == "A: 兄弟" && q.CorrectOptionsTxT == "B: 父母");
 
-        var mine = await Run(async () => (QuizMyModel)(await Head.GoTo("QuizMyPage")).BindingContext);
-        await Until(() => mine.QuizSessions.Any(s => s.SessionId == result.quizResult.SessionId), "the quiz in my list");
-        var count = mine.QuizSessions.Count;
-        await Run(async () => { mine.DeleteCommand.Execute(mine.QuizSessions.First(s => s.SessionId == result.quizResult.SessionId)); await Task.Yield(); });
-        await Until(() => mine.QuizSessions.Count == count - 1, "the quiz deleted");
+        // My quizzes list this one and another: this one opens its result, the other is deleted.
+        var other = (await Run(() => App.businessService.StartNewQuiz()))!.SessionId;
+        var list = (await Run(() => Head.GoTo("QuizMyPage"))).GetVisualTreeDescendants().OfType<CollectionView>().First();
+        View? Row(string session) => Rows(list).FirstOrDefault(r => ((QuizSessionEntity)r.BindingContext).SessionId == session);
+        await Until(() => Row(result.quizResult.SessionId) is { } answered && Shows(answered).EndsWith(" 2/3") && Row(other) != null, "the two quizzes");
+        await Run(async () => { Select(Row(result.quizResult.SessionId)!); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is QuizResultPage shown && shown != resultPage && Shows(shown) == "得分: 2/3", "its result");
+        await Run(() => Head.Shell.Navigation.PopAsync());
+        await Until(() => Row(other) != null, "my quizzes again");
+        await Run(async () => { Tap(Row(other)!, "删除"); await Task.Yield(); });
+        await Until(() => Row(other) == null && Row(result.quizResult.SessionId) != null, "the other quiz deleted");
+    }
+
+    [Fact]
+    public async Task LeavingAnUnfinishedQuizDeletesItAndReturnsToTheStudyTab()
+    {
+        await SignIn("demo", "demo123");
+        var study = await Run(() => Task.FromResult(Head.OpenTab(2)));
+        await Run(async () => { study.FindByName<Button>("Button1").SendClicked(); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is QuizPage { BindingContext: QuizViewModel }, "the quiz");
+        var session = ((QuizViewModel)Head.Shell.CurrentPage.BindingContext)._session.SessionId;
+        await Run(async () => { Head.Shell.SendBackButtonPressed(); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentItem.CurrentItem is { Stack.Count: 1 } tab && tab == Head.Shell.Items[0].Items[2], "the study tab");
+        Assert.Contains("你确定要退出当前页面吗", LastAlert());
+        Assert.DoesNotContain(await Run(() => App.businessService.GetQuizSessions()), s => s.SessionId == session);
+    }
+
+    [Fact]
+    public async Task TheFirstStartAsksForConsentAndTheNextGoesStraightToTheShell()
+    {
+        await SignIn(null);
+        await Run(async () =>
+        {
+            var current = Application.Current;
+            try
+            {
+                var window = (Window)((IApplication)new App()).CreateWindow(null);
+                Tap(Assert.IsType<PrivacyPolicyPage>(window.Page), "同意");
+                Assert.IsType<AppShell>(window.Page);
+                Assert.IsType<AppShell>(((Window)((IApplication)new App()).CreateWindow(null)).Page);
+            }
+            finally
+            {
+                Application.Current = current;
+            }
+            await Task.Yield();
+        });
     }
 
     [Fact]
@@ -268,7 +355,7 @@ public class AppFlowTests
             var closed = Head.Shell.ShowPopupAsync(feedback);
             await Task.Yield();
             feedback.FindByName<Editor>("FeedbackEditor").Text = "希望加上农历";
-            Tap(feedback, "OKText");
+            Tap(feedback, "确定");
             return await closed;
         });
         Assert.Equal(true, sent);
@@ -282,7 +369,10 @@ public class AppFlowTests
     {
         await SignIn(null);
         var study = await Run(() => Task.FromResult(Head.OpenTab(2)));
-        await Until(() => ((StudyModel)study.BindingContext).Books.Count == 2, "the study books");
+        await Until(() => Rows(study.GetVisualTreeDescendants().OfType<CollectionView>().First()).Select(Shows).SequenceEqual(new[] { "周易", "增删卜易" }), "the study books");
+        await Run(async () => { Select(Rows(study.GetVisualTreeDescendants().OfType<CollectionView>().First())[1]); await Task.Yield(); });
+        await Until(() => Head.Shell.CurrentPage is ChaptersPage c && c.FindByName<CollectionView>("ChaptersView").ItemsSource is IEnumerable<ChapterEntity> list && list.Single().Title == "六亲歌章", "the second book's chapters");
+        await Run(() => Head.Shell.Navigation.PopAsync());
         await Run(async () => { Click(study, "ImageButton_Clicked"); await Task.Yield(); });
         await Until(() => Head.Shell.CurrentPage is MoreBooksPage, "more books");
         var more = await Run(() => Task.FromResult(Head.Appear(Head.Shell.CurrentPage)));
@@ -328,9 +418,23 @@ public class AppFlowTests
             (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, Application.Current, AppResources.Culture) = (culture, ui, current, null);
         }
 
-        await Run(async () => { ((SettingsModel)settings.BindingContext).IsloginOutCommand.Execute(null); await Task.Delay(100); });
-        Assert.Equal(3, App.user.Role);
-        Assert.Null(StatisticalEntity.Token);
-        Assert.False(Preferences.Default.ContainsKey("UserName"));
+        // Signing out: the my page shows the guest, and the closed message connection retries seconds apart.
+        var console = new StringWriter();
+        var output = Console.Out;
+        Console.SetOut(TextWriter.Synchronized(console));
+        try
+        {
+            await Run(async () => { Tap(settings, "退出账号"); await Task.Delay(100); });
+            Assert.Equal(3, App.user.Role);
+            Assert.Null(StatisticalEntity.Token);
+            Assert.False(Preferences.Default.ContainsKey("UserName"));
+            await Until(() => Shows(Head.OpenTab(3)).StartsWith("游客 "), "the guest on the my page");
+            await Task.Delay(1500);
+        }
+        finally
+        {
+            Console.SetOut(output);
+        }
+        Assert.InRange(System.Text.RegularExpressions.Regex.Matches(console.ToString(), "连接").Count, 1, 10);
     }
 }

@@ -48,6 +48,8 @@ public class CommonTests
         Assert.Equal(17.2605, DeltaT.dt_calc(1950), 4);
         // The extension starts from the last row's value at its start year.
         Assert.Equal(22.0, DeltaT.dt_calc(2020), 6);
+        // Past the table, the quadratic runs in centuries from 2000: 9.6875 + 14.56 × 0.95.
+        Assert.Equal(23.52, DeltaT.dt_calc(2025), 2);
         Assert.Equal(21.0 / 86400, DeltaT.dt_T(0), 9);
     }
 

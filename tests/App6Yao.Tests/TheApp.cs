@@ -17,6 +17,7 @@ public static class TheApp
 {
     public static string BaseUrl { get; private set; } = "";
     static readonly Lazy<Task<Shell>> started = new(Start);
+    public static Task Started => started.Value;
 
     static async Task<Shell> Start()
     {
@@ -33,7 +34,10 @@ public static class TheApp
             catch (HttpRequestException) when (i < 100) { await Task.Delay(100); }
         }
         var data = Path.Combine(Path.GetTempPath(), "app6yao-tests-" + Guid.NewGuid().ToString("N"));
-        return await Head.Start(BaseUrl, data);
+        // A first start: the user agrees to the terms and privacy policy.
+        var consent = await Head.Start(BaseUrl, data);
+        await UiThread.Run(() => { Tap(consent, "同意"); return Task.FromResult(0); });
+        return Head.Shell;
     }
 
     /// <summary>Runs a step on the app's UI thread, as a tap would.</summary>
@@ -81,6 +85,26 @@ public static class TheApp
     public static void Click(Page page, string handler) =>
         page.GetType().GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(page, new object?[] { null, EventArgs.Empty });
 
+    /// <summary>The rows a list shows: its item template made for each item, as a platform makes them.</summary>
+    public static List<View> Rows(CollectionView list) => list.ItemsSource.Cast<object>().Select(item =>
+    {
+        var row = list.ItemTemplate?.CreateContent() as View ?? new Label { Text = item.ToString() };
+        row.BindingContext = item;
+        row.Parent = list;
+        return row;
+    }).ToList();
+
+    /// <summary>Taps a row of a single-selection list.</summary>
+    public static void Select(View row) => ((CollectionView)row.Parent).SelectedItem = row.BindingContext;
+
+    /// <summary>What a row shows, its labels' texts in order.</summary>
+    public static string Shows(Element row) =>
+        string.Join(" ", row.GetVisualTreeDescendants().OfType<Label>().Where(l => l.IsVisible).Select(l => l.Text));
+
+    /// <summary>Types into the entry that shows the placeholder.</summary>
+    public static void Type(Element root, string placeholder, string text) =>
+        root.GetVisualTreeDescendants().OfType<Entry>().First(e => e.Placeholder == placeholder).Text = text;
+
     public static void Tap(Element root, string text) =>
         root.GetVisualTreeDescendants().OfType<Button>().First(b => b.Text == text).SendClicked();
 
@@ -93,6 +117,16 @@ public sealed class OtherUser
     readonly HttpClient http = new();
     public readonly List<string[]> Received = new();
     public HubConnection Hub = null!;
+
+    /// <summary>Registers a new user (one credit) with the password pw123456; gives the name.</summary>
+    public static async Task<string> Register()
+    {
+        await TheApp.Started;
+        var name = "u" + Guid.NewGuid().ToString("N")[..8];
+        using var http = new HttpClient();
+        (await http.PostAsJsonAsync(TheApp.BaseUrl + "api/Account/UserRegister", new { UserName = name, Password = "pw123456" })).EnsureSuccessStatusCode();
+        return name;
+    }
 
     public static async Task<OtherUser> SignIn(string name, string password)
     {

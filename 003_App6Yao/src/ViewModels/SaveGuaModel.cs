@@ -210,9 +210,9 @@ namespace App6Yao.ViewModels
                         if (eid > 0)
                         {
                             App.OnNumChanged();
-                            // The credit count is read once after OnNumChanged. While credits
-                            // remain, the ask is recorded and one credit is spent before
-                            // returning.
+                            // Signing in again reads the credits left now. While credits remain,
+                            // the ask is recorded and one credit is spent before returning.
+                            await App.AutoLogin();
                             int s = App.user.Available;
                             if (isask)
                             {
@@ -311,12 +311,12 @@ namespace App6Yao.ViewModels
             get => _selectedFirstLevelItem;
             set
             {
-                // Assigning null throws here because the id is read without a check. Changing the
-                // category clears the subcategory list but leaves SelectedSecondLevelItem as it
-                // was.
+                // A picker hands back null when a new form is bound to it; that clears the
+                // subcategory list. Changing the category clears the subcategory list but leaves
+                // SelectedSecondLevelItem as it was.
                 _selectedFirstLevelItem = value;
                 OnPropertyChanged(nameof(SelectedFirstLevelItem));
-                LoadSecondLevelItems(_selectedFirstLevelItem.id);
+                LoadSecondLevelItems(_selectedFirstLevelItem?.id ?? 0);
             }
         }
 

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using Entity;
 
 namespace App6Yao.ViewModels
@@ -22,6 +23,7 @@ namespace App6Yao.ViewModels
             if (App.client?._connection != null) await App.client.StopAsync();
             App.client = null;
             App.OnNumChanged();
+            WeakReferenceMessenger.Default.Send(new LoginRefreshMessage());
             await Shell.Current.GoToAsync("..");
         }
     }

@@ -85,12 +85,24 @@ namespace App6Yao.ViewModels
             await Tip(id > 0 ? AppResources.保存 + " ✓" : AppResources.保存 + " ✗");
         }
 
+        /// <summary>验证码只能用一次：表单无论收下与否，都换一个新的</summary>
         private async Task SaveUseriInf()
+        {
+            try
+            {
+                await SaveForm();
+            }
+            finally
+            {
+                await LoadCaptcha();
+            }
+        }
+
+        private async Task SaveForm()
         {
             if (captchaId == null || !int.TryParse(UserAnswer, out var answer) || !await App.businessService.ValidateCaptchaAsync(captchaId, answer))
             {
                 await Tip("验证码不正确");
-                await LoadCaptcha();
                 return;
             }
             var admin = new bz_admin { id = UserId, UserName = UserName, Password = Password, Nickname = Nickname, Sex = Sex, Age = Age, MobilePhone = MobilePhone, Email = Email, Address = Address };
@@ -116,7 +128,6 @@ namespace App6Yao.ViewModels
                 var saved = await App.businessService.UpAdmin(admin);
                 await Tip(saved > 0 ? AppResources.保存 + " ✓" : AppResources.保存 + " ✗");
             }
-            await LoadCaptcha();
         }
     }
 }

@@ -42,6 +42,14 @@ public partial class AskGuaListPage
         _viewModel.OnAppearing();
     }
 
+    /// <summary>点一条问卦：打开它的详情来解答</summary>
+    private async void OnItemSelected(object sender, SelectionChangedEventArgs e)
+    {
+        if (e.CurrentSelection.FirstOrDefault() is not GuaExample item) return;
+        ((CollectionView)sender).SelectedItem = null;
+        await Shell.Current.GoToAsync($"GuDetailPage?ItemId={item.id}");
+    }
+
     private void Button_Clicked(object sender, EventArgs e)
     {
         _viewModel.PreviousPage(null);

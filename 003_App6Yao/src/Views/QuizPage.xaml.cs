@@ -65,7 +65,7 @@ namespace App6Yao.Views
             {
                 // The unfinished session is deleted before leaving, so it is not kept.
                 await App.businessService.DeleSession(_viewModel._session.SessionId);
-                base.OnBackButtonPressed();
+                await Shell.Current.GoToAsync("..");
             }
         }
 

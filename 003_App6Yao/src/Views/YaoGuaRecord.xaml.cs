@@ -69,6 +69,14 @@ namespace App6Yao.Views
 
         }
 
+        /// <summary>点一条记录：打开它的详情</summary>
+        private async void OnItemSelected(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.CurrentSelection.FirstOrDefault() is not GuaExample item) return;
+            ((CollectionView)sender).SelectedItem = null;
+            await Shell.Current.GoToAsync($"GuDetailPage?ItemId={item.id}");
+        }
+
         private void Button_Clicked(object sender, EventArgs e)
         {
             _viewModel.PreviousPage(null);

@@ -26,7 +26,7 @@ namespace Common.TrueSolarTime
 		#region   double dt_ext(double y, double jsd)
 		static double dt_ext(double y, double jsd)
         {
-            double c1 = y - 2000.0;
+            double c1 = (y - 2000.0) / 100.0; // 世纪数
             return 31.0 * c1 * c1 + jsd * c1;
         }
 		#endregion
