@@ -72,7 +72,8 @@ namespace App6Yao.Platform
         /// <summary>Shows a tab's page, made from its template the first time, and raises its Appearing (the page shown before disappears).</summary>
         public static Page OpenTab(int index)
         {
-            Shell.CurrentPage?.SendDisappearing();
+            var shown = Shell.CurrentItem.CurrentItem;
+            (shown.Stack.LastOrDefault() ?? shown.CurrentItem.Content as Page)?.SendDisappearing();
             var content = Shell.Items[0].Items[index].Items[0];
             if (content.Content is not Page page)
             {

@@ -250,14 +250,20 @@ public class AppFlowTests
         Assert.Equal("小王", App.user.Nickname);
     }
 
-    [Fact]
-    public async Task AQuizIsAnsweredGradedListedAndDeleted()
+    /// <summary>Signs in and starts a quiz from the study tab.</summary>
+    static async Task<Page> StartQuiz()
     {
         await SignIn("demo", "demo123");
         var study = await Run(() => Task.FromResult(Head.OpenTab(2)));
         await Run(async () => { study.FindByName<Button>("Button1").SendClicked(); await Task.Yield(); });
         await Until(() => Head.Shell.CurrentPage is QuizPage { BindingContext: QuizViewModel }, "the quiz");
-        var page = Head.Shell.CurrentPage;
+        return Head.Shell.CurrentPage;
+    }
+
+    [Fact]
+    public async Task AQuizIsAnsweredGradedListedAndDeleted()
+    {
+        var page = await StartQuiz();
         var quiz = (QuizViewModel)page.BindingContext;
         var answers = new Dictionary<string, string[]> { ["乾卦的卦象是？"] = new[] { "天" }, ["下列哪些是阳卦？"] = new[] { "震", "坎" }, ["生我者为？"] = new[] { "兄弟" } };
         await Run(async () =>
@@ -300,11 +306,7 @@ public class AppFlowTests
     [Fact]
     public async Task LeavingAnUnfinishedQuizDeletesItAndReturnsToTheStudyTab()
     {
-        await SignIn("demo", "demo123");
-        var study = await Run(() => Task.FromResult(Head.OpenTab(2)));
-        await Run(async () => { study.FindByName<Button>("Button1").SendClicked(); await Task.Yield(); });
-        await Until(() => Head.Shell.CurrentPage is QuizPage { BindingContext: QuizViewModel }, "the quiz");
-        var session = ((QuizViewModel)Head.Shell.CurrentPage.BindingContext)._session.SessionId;
+        var session = ((QuizViewModel)(await StartQuiz()).BindingContext)._session.SessionId;
         await Run(async () => { Head.Shell.SendBackButtonPressed(); await Task.Yield(); });
         await Until(() => Head.Shell.CurrentItem.CurrentItem is { Stack.Count: 1 } tab && tab == Head.Shell.Items[0].Items[2], "the study tab");
         Assert.Contains("你确定要退出当前页面吗", LastAlert());
