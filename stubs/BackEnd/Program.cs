@@ -246,11 +246,8 @@ public class ChatHub : Hub
 
     bz_admin? User => Context.GetHttpContext()?.Items["user"] as bz_admin;
 
-    public override async Task OnConnectedAsync()
-    {
-        if (User is not { } user) { Context.Abort(); return; }
-        await Groups.AddToGroupAsync(Context.ConnectionId, "user:" + user.id);
-    }
+    /// <summary>Negotiating without a valid token was refused (401), so a connection has its user.</summary>
+    public override Task OnConnectedAsync() => Groups.AddToGroupAsync(Context.ConnectionId, "user:" + User!.id);
 
     /// <summary>SignalRService.SendAsync hands its arguments on as one array: to, message, guaId.</summary>
     public Task SendMessage(string[] args) =>

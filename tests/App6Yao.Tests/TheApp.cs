@@ -88,7 +88,7 @@ public static class TheApp
     /// <summary>The rows a list shows: its item template made for each item, as a platform makes them.</summary>
     public static List<View> Rows(CollectionView list) => list.ItemsSource.Cast<object>().Select(item =>
     {
-        var row = list.ItemTemplate?.CreateContent() as View ?? new Label { Text = item.ToString() };
+        var row = (View)list.ItemTemplate.CreateContent();
         row.BindingContext = item;
         row.Parent = list;
         return row;

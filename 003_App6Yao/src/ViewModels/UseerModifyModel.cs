@@ -117,7 +117,6 @@ namespace App6Yao.ViewModels
                 if (await App.businessService.UserRegister(admin) <= 0) return;
                 Preferences.Default.Set("UserName", UserName);
                 Preferences.Default.Set("Password", Password);
-                StatisticalEntity.Token = null;
                 await App.AutoLogin();
                 App.OnNumChanged();
                 Load(App.user);
