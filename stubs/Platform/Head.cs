@@ -50,6 +50,8 @@ namespace App6Yao.Platform
                 }
                 ShowAlerts();
                 ((Application)app).ModalPushed += (_, e) => Appear(e.Modal);
+                // Whoever navigated to it, a page that the window shows has its view.
+                ((Application)app).PageAppearing += (_, page) => Enable(page);
                 DependencyService.RegisterSingleton<IUpdateService>(new UpdateDownloader());
                 Window = window;
                 window.PropertyChanged += (_, e) =>
@@ -93,11 +95,14 @@ namespace App6Yao.Platform
 
         public static Page Appear(Page page)
         {
-            // A platform enables a page once its view exists; alerts wait until then.
-            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.SetValue(page, true);
+            Enable(page);
             page.SendAppearing();
             return page;
         }
+
+        // A platform enables a page once its view exists; alerts wait until then.
+        static void Enable(Page page) =>
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.SetValue(page, true);
 
         /// <summary>Downloads the update package; installing it is left to the device.</summary>
         sealed class UpdateDownloader : IUpdateService

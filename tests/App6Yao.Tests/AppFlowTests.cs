@@ -84,6 +84,7 @@ public class AppFlowTests
             && a.Contains("合同能签成吗") && !a.Contains("已问") && b.Contains("今年换工作好吗") && b.Contains("已问"), "the two readings listed");
         await Run(async () => { Select(Rows(list)[1]); await Task.Yield(); });
         await Until(() => Head.Shell.CurrentPage is GuDetailPage { ItemId: var id } && id == first.id, "the first reading's detail");
+        await Reply(first.id, "谢谢老师", 1);
         await Run(() => Head.Shell.Navigation.PopAsync());
 
         // Eleven readings: a pull at the top of the list reloads it, it pages on, and a pull goes back.
@@ -160,6 +161,17 @@ public class AppFlowTests
         Assert.Contains("新的问卦", Shows(rows[0]));
         await Run(async () => { Select(rows[0]); await Task.Yield(); });
         await Until(() => Head.Shell.CurrentPage is GuDetailPage { ItemId: var shown } && shown == id, "the asked reading to answer");
+        await Reply(id, "用神旺相", 0);
+    }
+
+    /// <summary>Answers through 回复 on the reading's page that the app opened: the reply is saved as who wrote it and listed.</summary>
+    static async Task Reply(int id, string text, int who)
+    {
+        var page = await Run(() => Task.FromResult(Head.Shell.CurrentPage));
+        Head.PromptAnswers.Enqueue(text);
+        await Run(async () => { Tap(page, "回复"); await Task.Yield(); });
+        await Until(() => Rows(page.GetVisualTreeDescendants().OfType<CollectionView>().First()).Select(Shows).Contains(text), "the reply listed");
+        Assert.Contains(await Run(() => App.businessService.GetGetReplygua(id.ToString())), r => r.TheContent == text && r.Who == who);
     }
 
     [Fact]
@@ -226,9 +238,9 @@ public class AppFlowTests
         // The same user changes the account from the my page.
         form = await Run(async () =>
         {
-            ((MyPageModel)Head.OpenTab(3).BindingContext).UseerModifyCommand.Execute(null);
+            Tap(Head.OpenTab(3), "账号设置");
             await Task.Yield();
-            return (UseerModifyModel)Head.Appear(Head.Shell.CurrentPage).BindingContext;
+            return (UseerModifyModel)Head.Shell.CurrentPage.BindingContext;
         });
         Assert.Equal((name, App.user.id), (form.UserName, form.UserId));
         await Until(() => form.CaptchaImage is UriImageSource, "the captcha");
@@ -377,7 +389,7 @@ public class AppFlowTests
         await Run(() => Head.Shell.Navigation.PopAsync());
         await Run(async () => { Click(study, "ImageButton_Clicked"); await Task.Yield(); });
         await Until(() => Head.Shell.CurrentPage is MoreBooksPage, "more books");
-        var more = await Run(() => Task.FromResult(Head.Appear(Head.Shell.CurrentPage)));
+        var more = await Run(() => Task.FromResult(Head.Shell.CurrentPage));
         await Until(() => ((MoreBooksModel)more.BindingContext).Books.Count == 2, "all books");
         await Run(async () => { more.GetVisualTreeDescendants().OfType<CollectionView>().First().SelectedItem = ((MoreBooksModel)more.BindingContext).Books[0]; await Task.Yield(); });
         await Until(() => Head.Shell.CurrentPage is ChaptersPage c && c.FindByName<CollectionView>("ChaptersView").ItemsSource is IEnumerable<ChapterEntity> { } list && list.Count() == 2, "the chapters of the first book");
@@ -395,12 +407,9 @@ public class AppFlowTests
     public async Task SettingsSavesTheLanguageTheNextStartShowsAndSignsOut()
     {
         await SignIn("demo", "demo123");
-        var settings = await Run(async () =>
-        {
-            ((MyPageModel)Head.OpenTab(3).BindingContext).GotoSetCommand.Execute(null);
-            await Task.Yield();
-            return Head.Appear(Head.Shell.CurrentPage);
-        });
+        var my = await Run(() => Task.FromResult(Head.OpenTab(3)));
+        await Until(() => my.GetVisualTreeDescendants().OfType<Button>().Any(b => b.Text == "设置"), "the signed-in user's 设置");
+        var settings = await Run(async () => { Tap(my, "设置"); await Task.Yield(); return Head.Shell.CurrentPage; });
         Assert.IsType<SettingsPage>(settings);
         await Until(() => settings.FindByName<Picker>("PickerLanguage").ItemsSource != null, "the languages");
         await Run(async () =>
