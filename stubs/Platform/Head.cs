@@ -86,11 +86,11 @@ namespace App6Yao.Platform
             return Appear(page);
         }
 
-        /// <summary>Goes to a route as the app does and raises Appearing on the page it lands on.</summary>
-        public static async Task<Page> GoTo(string route, ShellNavigationQueryParameters? parameters = null)
+        /// <summary>Goes to a route as the app does (the shell raises Appearing); gives the page it lands on.</summary>
+        public static async Task<Page> GoTo(string route)
         {
-            await (parameters == null ? Shell.GoToAsync(route) : Shell.GoToAsync(route, parameters));
-            return Appear(Shell.Navigation.NavigationStack.LastOrDefault() ?? (Page)Shell.CurrentItem.CurrentItem.CurrentItem.Content);
+            await Shell.GoToAsync(route);
+            return Shell.CurrentPage;
         }
 
         public static Page Appear(Page page)
