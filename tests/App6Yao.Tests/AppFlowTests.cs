@@ -46,8 +46,8 @@ public class AppFlowTests
     {
         var name = await OtherUser.Register();
         await SignIn(name, "pw123456");
-        await Run(async () => { Tap(Head.OpenTab(0), "保存"); await Task.Delay(50); });
-        Assert.Contains("把您大名写上", LastAlert());
+        await Run(async () => { Tap(Head.OpenTab(0), "保存"); await Task.Yield(); });
+        await Until(() => LastAlert().Contains("把您大名写上"), "the missing name told");
 
         // Two readings in a row, 男 left checked; the first with an item, the second with none.
         async Task<GuaExample> Save(string question, bool withItem)
@@ -351,30 +351,36 @@ public class AppFlowTests
     public async Task MyPageFindsTheNewerVersionDownloadsItTakesFeedbackAndShowsThePrivacyPolicy()
     {
         await SignIn("demo", "demo123");
-        var my = await Run(async () =>
+        var (page, my) = await Run(async () =>
         {
-            var model = (MyPageModel)Head.Appear(new MyPage()).BindingContext;
+            var page = Head.Appear(new MyPage());
+            var model = (MyPageModel)page.BindingContext;
             await model.InitTasks;
-            return model;
+            return (page, model);
         });
         Assert.True(my.IsUpapp);
         Assert.NotNull(my.statisticalEntity);
-        await Run(async () => { my.GoUpAppCommand.Execute(null); await Task.Delay(200); Tap(Popup<UpApp>(), "更新"); });
+        await Run(async () => { Tap(page, "更新"); await Task.Yield(); });
+        await Until(PopupOpen<UpApp>, "the update popup");
+        await Run(async () => { Tap(Popup<UpApp>(), "更新"); await Task.Yield(); });
         await Until(() => !Head.Shell.Navigation.ModalStack.Any(p => ((ContentPage)p).Content is UpApp), "the update popup closed");
         Assert.True(new FileInfo(Path.Combine(FileSystem.CacheDirectory, AppInfo.PackageName + ".apk")).Length > 0);
 
-        var sent = await Run(async () =>
+        object? sent = null;
+        await Run(async () => { Tap(page, "反馈"); await Task.Yield(); });
+        await Until(PopupOpen<FeedbackPage>, "the feedback popup");
+        await Run(async () =>
         {
-            var feedback = new FeedbackPage();
-            var closed = Head.Shell.ShowPopupAsync(feedback);
-            await Task.Yield();
+            var feedback = Popup<FeedbackPage>();
+            feedback.Closed += (_, e) => sent = e.Result;
             feedback.FindByName<Editor>("FeedbackEditor").Text = "希望加上农历";
             Tap(feedback, "确定");
-            return await closed;
+            await Task.Yield();
         });
-        Assert.Equal(true, sent);
+        await Until(() => sent is true, "the feedback sent");
 
-        await Run(async () => { my.YszcCommand.Execute(null); await Task.Yield(); });
+        await Run(async () => { Tap(page, "隐私政策"); await Task.Yield(); });
+        await Until(PopupOpen<ShowHtmlPage>, "the privacy policy");
         Assert.Contains("不提供给第三方", Popup<ShowHtmlPage>().FindByName<Label>("HtmlLabel").Text);
     }
 

@@ -5,6 +5,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
 using System.Net.Sockets;
+using System.Diagnostics.Metrics;
 using App6Yao.Platform;
 using Entity;
 using Microsoft.Maui.Controls;
@@ -17,6 +18,16 @@ public static class TheApp
 {
     public static string BaseUrl { get; private set; } = "";
     static readonly Lazy<Task<Shell>> started = new(Start);
+    static long requestsOut;
+    static readonly MeterListener requests = CountRequests();
+
+    static MeterListener CountRequests()
+    {
+        var listener = new MeterListener { InstrumentPublished = (instrument, l) => { if (instrument.Name == "http.client.active_requests") l.EnableMeasurementEvents(instrument); } };
+        listener.SetMeasurementEventCallback<long>((_, change, _, _) => Interlocked.Add(ref requestsOut, change));
+        listener.Start();
+        return listener;
+    }
     public static Task Started => started.Value;
 
     static async Task<Shell> Start()
@@ -65,9 +76,11 @@ public static class TheApp
     /// <summary>Closes what earlier steps opened, then signs in with a saved user the way the app does at start, or signs out when name is null.</summary>
     public static Task SignIn(string? name, string? password = null) => Run(async () =>
     {
+        Preferences.Default.Clear(); // first, so the pages that appear as the stacks close sign no one in again
         while (Head.Shell.Navigation.ModalStack.Count > 0) await Head.Shell.Navigation.PopModalAsync(false);
         foreach (var tab in Head.Shell.Items[0].Items) if (tab.Stack.Count > 1) await tab.Navigation.PopToRootAsync(false);
-        Preferences.Default.Clear();
+        // A sign-in that a page began earlier would land on top of this one: wait until no request has been out for 100 ms.
+        for (int quiet = 0, i = 0; quiet < 5 && i < 250; quiet = Volatile.Read(ref requestsOut) == 0 ? quiet + 1 : 0, i++) await Task.Delay(20);
         StatisticalEntity.Token = null;
         App6Yao.App.user = new bz_admin { Role = 3 };
         App6Yao.App.client = null;
@@ -80,6 +93,8 @@ public static class TheApp
     /// <summary>The popup that is open on top, as the toolkit stand-in shows it.</summary>
     public static T Popup<T>() where T : Element =>
         (T)(object)((ContentPage)Head.Shell.Navigation.ModalStack.Last()).Content;
+
+    public static bool PopupOpen<T>() => Head.Shell.Navigation.ModalStack.LastOrDefault() is ContentPage { Content: T };
 
     /// <summary>Raises a handler the XAML wires to a control that has no text to find it by.</summary>
     public static void Click(Page page, string handler) =>
