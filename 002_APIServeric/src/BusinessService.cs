@@ -860,7 +860,7 @@ namespace APIServeric
                 // This call goes around HttpRestClient and builds its own RestClient on
                 // StatisticalEntity.BaseUrl. Authorization is therefore added here by hand from
                 // the static token, not by SetToken.
-                var client = new RestClient(new RestClientOptions(StatisticalEntity.BaseUrl));
+                using var client = new RestClient(new RestClientOptions(StatisticalEntity.BaseUrl));
                 // A null takeCount leaves the route ending in a slash, "api/Book/GetBooks/". A
                 // value of 5 gives "api/Book/GetBooks/5".
                 var request = new RestRequest($"api/Book/GetBooks/{takeCount}", Method.Get)
@@ -894,7 +894,7 @@ namespace APIServeric
             {
                 // Same direct RestClient pattern as GetBooks. The bearer header is built here from
                 // the static token.
-                var client = new RestClient(new RestClientOptions(StatisticalEntity.BaseUrl));
+                using var client = new RestClient(new RestClientOptions(StatisticalEntity.BaseUrl));
                 var request = new RestRequest($"api/Book/GetChapters/{bookId}", Method.Get)
                     .AddHeader("Authorization", bearerToken);
 

@@ -8,13 +8,14 @@ using System.Security.Cryptography.X509Certificates;
 namespace APIServeric
 {
     /// <summary>
-    /// When no user is logged in (id &lt;= 0), the constructor returns before _connection is built,
-    /// so every member that touches it will throw.
+    /// When no user is logged in (id &lt;= 0), the constructor returns before _connection is built;
+    /// StartAsync then returns at once, and every other member that touches it will throw.
     /// </summary>
     public class SignalRService
     {
         public readonly HubConnection _connection;
         private bool _isConnected;
+        private bool _stopped;
         // 定义委托
         public delegate void RequestLoginHandler();
         // 定义事件
@@ -41,12 +42,13 @@ namespace APIServeric
 
             }).WithAutomaticReconnect().Build();
             // Fires only after automatic reconnect has given up or the connection has stopped, so
-            // this loop takes over from there. A StopAsync call also lands here and starts
-            // reconnecting again.
+            // this loop takes over from there. A StopAsync call also lands here, and starts no
+            // reconnecting.
             _connection.Closed += async (error) =>
             {
                 Console.WriteLine("连接已关闭：" + error?.Message);
                 _isConnected = false;
+                if (_stopped) return;
                 await AttemptReconnect();
             };
             _connection.Reconnecting += (error) =>
@@ -65,6 +67,8 @@ namespace APIServeric
 
         public async Task StartAsync()
         {
+            if (_connection == null) return;
+            _stopped = false;
             try
             {
                 await _connection.StartAsync();
@@ -82,6 +86,7 @@ namespace APIServeric
 
         public async Task StopAsync()
         {
+            _stopped = true;
             try
             {
                 await _connection.StopAsync();
@@ -95,12 +100,12 @@ namespace APIServeric
         }
 
         /// <summary>
-        /// Retries until StartAsync succeeds, waiting 0 to 4 whole seconds between attempts; for
-        /// example, Next returning 3 gives a wait of 3000 ms.
+        /// Retries until StartAsync succeeds or StopAsync is called, waiting 0 to 4 whole seconds
+        /// between attempts; for example, Next returning 3 gives a wait of 3000 ms.
         /// </summary>
         private async Task AttemptReconnect()
         {
-            while (!_isConnected)
+            while (!_isConnected && !_stopped)
             {
                 try
                 {
@@ -119,8 +124,7 @@ namespace APIServeric
 
         /// <summary>
         /// Starting is only valid from the Disconnected state. The null check can only be true when
-        /// the constructor returned early, and in that case StartAsync fails on the null
-        /// connection.
+        /// the constructor returned early, and in that case StartAsync returns at once.
         /// </summary>
         public async Task ReStartConnection()
         {
@@ -147,7 +151,7 @@ namespace APIServeric
         {
             try
             {
-                await _connection.SendAsync(methodName, args);
+                await _connection.SendCoreAsync(methodName, args);
             }
             catch (Exception ex)
             {
@@ -159,7 +163,7 @@ namespace APIServeric
         {
             try
             {
-                await _connection.InvokeAsync(methodName, args);
+                await _connection.InvokeCoreAsync(methodName, args);
             }
             catch (Exception ex)
             {

@@ -364,7 +364,7 @@ namespace Common
             SunArray[51] = "2月21日 -13:30";
             SunArray[52] = "2月22日 -13:22";
             SunArray[53] = "2月23日 -13:13";
-            SunArray[54] = "2月24日 -11:4";
+            SunArray[54] = "2月24日 -13:4";
             SunArray[55] = "2月25日 -12:54";
             SunArray[56] = "2月26日 -12:43";
             SunArray[57] = "2月27日 -12:32";
@@ -410,9 +410,9 @@ namespace Common
             SunArray[97] = "4月07日 -1:33";
             SunArray[98] = "4月08日 -1:17";
             SunArray[99] = "4月09日 -1:1";
-            SunArray[100] = "4月10日 +0:46";
-            SunArray[101] = "4月11日 +0:30";
-            SunArray[102] = "4月12日 +0:16";
+            SunArray[100] = "4月10日 -0:46";
+            SunArray[101] = "4月11日 -0:30";
+            SunArray[102] = "4月12日 -0:16";
             SunArray[103] = "4月13日 +0:1";
             SunArray[104] = "4月14日 +0:13";
             SunArray[105] = "4月15日 +0:27";
@@ -431,7 +431,7 @@ namespace Common
             SunArray[118] = "4月28日 +2:49";
             SunArray[119] = "4月29日 +2:57";
             SunArray[120] = "4月30日 +3:4";
-            SunArray[121] = "5月01日 +1:10";
+            SunArray[121] = "5月01日 +3:10";
             SunArray[122] = "5月02日 +3:16";
             SunArray[123] = "5月03日 +3:21";
             SunArray[124] = "5月04日 +3:26";
@@ -473,9 +473,9 @@ namespace Common
             SunArray[160] = "6月09日 +0:24";
             SunArray[161] = "6月10日 +0:12";
             SunArray[162] = "6月11日 +0:1";
-            SunArray[163] = "6月12日 +0:14";
-            SunArray[164] = "6月13日 +0:39";
-            SunArray[165] = "6月14日 +0:52";
+            SunArray[163] = "6月12日 -0:14";
+            SunArray[164] = "6月13日 -0:39";
+            SunArray[165] = "6月14日 -0:52";
             SunArray[166] = "6月15日 -1:5";
             SunArray[167] = "6月16日 -1:18";
             SunArray[168] = "6月17日 -1:31";
@@ -548,9 +548,9 @@ namespace Common
             SunArray[235] = "8月23日 -1:47";
             SunArray[236] = "8月24日 -1:29";
             SunArray[237] = "8月25日 -1:12";
-            SunArray[238] = "8月26日 +0:54";
-            SunArray[239] = "8月27日 +0:35";
-            SunArray[240] = "8月28日 +0:17";
+            SunArray[238] = "8月26日 -0:54";
+            SunArray[239] = "8月27日 -0:35";
+            SunArray[240] = "8月28日 -0:17";
             SunArray[241] = "8月29日 +0:2";
             SunArray[242] = "8月30日 +0:21";
             SunArray[243] = "8月31日 +0:41";
@@ -604,7 +604,7 @@ namespace Common
             SunArray[291] = "10月18日 +14:50";
             SunArray[292] = "10月19日 +15:1";
             SunArray[293] = "10月20日 +15:12";
-            SunArray[294] = "10月21日 +11:21";
+            SunArray[294] = "10月21日 +15:21";
             SunArray[295] = "10月22日 +15:31";
             SunArray[296] = "10月23日 +15:40";
             SunArray[297] = "10月24日 +15:48";
@@ -669,8 +669,8 @@ namespace Common
             SunArray[356] = "12月22日 +1:22";
             SunArray[357] = "12月23日 +0:52";
             SunArray[358] = "12月24日 +0:23";
-            SunArray[359] = "12月25日 +0:7";
-            SunArray[360] = "12月26日 +0:37";
+            SunArray[359] = "12月25日 -0:7";
+            SunArray[360] = "12月26日 -0:37";
             SunArray[361] = "12月27日 -1:6";
             SunArray[362] = "12月28日 -1:36";
             SunArray[363] = "12月29日 -2:5";

@@ -83,10 +83,18 @@ namespace Java.Lang
         public void Dispose() => Android.Runtime.JNIEnv.DeleteLocalRef(Handle);
     }
 
-    public class Exception : Object
+    /// <summary>As in Mono.Android, a Java throwable is a .NET exception with a handle, not a Java.Lang.Object.</summary>
+    public class Throwable : System.Exception, Android.Runtime.IJavaObject, IJavaPeerable
     {
-        public Exception(string? message) { Message = message; }
-        public string? Message { get; }
+        public Throwable(string? message) : base(message) { Handle = Android.Runtime.JNIEnv.Register(this); }
+        public IntPtr Handle { get; }
+        public JniObjectReference PeerReference => new JniObjectReference(Handle);
+        public void Dispose() => Android.Runtime.JNIEnv.DeleteLocalRef(Handle);
+    }
+
+    public class Exception : Throwable
+    {
+        public Exception(string? message) : base(message) { }
         public override string ToString() => "java.lang.Exception: " + Message;
     }
 }

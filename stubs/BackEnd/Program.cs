@@ -249,9 +249,8 @@ public class ChatHub : Hub
     /// <summary>Negotiating without a valid token was refused (401), so a connection has its user.</summary>
     public override Task OnConnectedAsync() => Groups.AddToGroupAsync(Context.ConnectionId, "user:" + User!.id);
 
-    /// <summary>SignalRService.SendAsync hands its arguments on as one array: to, message, guaId.</summary>
-    public Task SendMessage(string[] args) =>
-        Clients.Group("user:" + args[0]).SendAsync("ReceiveMessage", User!.id.ToString(), args[1], args[2]);
+    public Task SendMessage(string to, string message, string guaId) =>
+        Clients.Group("user:" + to).SendAsync("ReceiveMessage", User!.id.ToString(), message, guaId);
 }
 
 public class QuizSession

@@ -1,6 +1,6 @@
 // Stand-in for what a MAUI platform head provides: the UI thread and its dispatcher, and the Essentials
-// implementations the app calls (Preferences kept in a JSON file, FileSystem, Launcher, AppInfo,
-// VersionTracking, DeviceDisplay) and the permission answers. Init wires them in where a platform head would.
+// implementations the app calls (Preferences kept in a JSON file, SecureStorage in a file that only this
+// user may read, FileSystem, Launcher, AppInfo, VersionTracking, DeviceDisplay) and the permission answers. Init wires them in where a platform head would.
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Text.Json;
@@ -23,6 +23,7 @@ namespace App6Yao.Platform
             var fileSystem = new PlainFileSystem(dataDirectory);
             var appInfo = new PlainAppInfo(version);
             Set(typeof(Preferences), "SetDefault", new FilePreferences(Path.Combine(dataDirectory, "preferences.json")));
+            Set(typeof(SecureStorage), "SetDefault", new FileSecureStorage(Path.Combine(dataDirectory, "secure.json")));
             Set(typeof(FileSystem), "SetCurrent", fileSystem);
             Set(typeof(Launcher), "SetDefault", launcher);
             Set(typeof(AppInfo), "SetCurrent", appInfo);
@@ -143,6 +144,24 @@ namespace App6Yao.Platform
             lock (values) return values.TryGetValue(Key(key, sharedName), out var value) ? value.Deserialize<T>()! : defaultValue;
         }
         void Save() => File.WriteAllText(path, JsonSerializer.Serialize(values));
+    }
+
+    /// <summary>The device's key store: its values in their own file, readable by this user alone.</summary>
+    sealed class FileSecureStorage : ISecureStorage
+    {
+        readonly FilePreferences values;
+
+        public FileSecureStorage(string path)
+        {
+            if (!File.Exists(path)) File.WriteAllText(path, "{}");
+            if (!OperatingSystem.IsWindows()) File.SetUnixFileMode(path, UnixFileMode.UserRead | UnixFileMode.UserWrite);
+            values = new FilePreferences(path);
+        }
+
+        public Task<string?> GetAsync(string key) => Task.FromResult(values.Get<string?>(key, null));
+        public Task SetAsync(string key, string value) { values.Set(key, value); return Task.CompletedTask; }
+        public bool Remove(string key) { var had = values.ContainsKey(key); values.Remove(key); return had; }
+        public void RemoveAll() => values.Clear();
     }
 
     sealed class PlainFileSystem : IFileSystem

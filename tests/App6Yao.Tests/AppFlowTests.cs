@@ -39,36 +39,42 @@ public class AppFlowTests
         await Until(() => (Head.Shell.Navigation.ModalStack.LastOrDefault() ?? Head.Shell.CurrentPage) is MyPage shown
             && Shows(shown).StartsWith("账号demo 卦例:") && Shows(tab).StartsWith("账号demo 卦例:"), "the signed-in user on the my page");
         Assert.Equal("设置", my.IsloginOut);
+        Assert.False(Preferences.Default.ContainsKey("Password"));
+        Assert.Equal("demo123", await SecureStorage.Default.GetAsync("Password"));
     }
 
     [Fact]
     public async Task ReadingsFromTheFormAreStoredAsEnteredAskedWhileCreditsLastListedAndOpened()
     {
         var name = await OtherUser.Register();
-        await SignIn(name, "pw123456");
+        await SignIn(null);
         await Run(async () => { Tap(Head.OpenTab(0), "保存"); await Task.Yield(); });
         await Until(() => LastAlert().Contains("把您大名写上"), "the missing name told");
 
         // Two readings in a row, 男 left checked; the first with an item, the second with none.
+        // The first is tapped once by the guest, which saves nothing, and again once signed in.
+        Task Fill(string question, bool withItem) => Run(async () =>
+        {
+            var form = Head.OpenTab(0);
+            Type(form, "称呼", "张三");
+            Type(form, "年龄", "30");
+            Type(form, "把要占的事写上", question);
+            var pickers = form.GetVisualTreeDescendants().OfType<Picker>().ToList();
+            pickers[1].SelectedIndex = 2;
+            if (withItem) pickers[2].SelectedIndex = 0;
+            Tap(form, "保存");
+            await Task.Yield();
+        });
         async Task<GuaExample> Save(string question, bool withItem)
         {
-            await Run(async () =>
-            {
-                var form = Head.OpenTab(0);
-                Type(form, "称呼", "张三");
-                Type(form, "年龄", "30");
-                Type(form, "把要占的事写上", question);
-                var pickers = form.GetVisualTreeDescendants().OfType<Picker>().ToList();
-                pickers[1].SelectedIndex = 2;
-                if (withItem) pickers[2].SelectedIndex = 0;
-                Tap(form, "保存");
-                await Task.Yield();
-            });
+            await Fill(question, withItem);
             await Until(() => Head.Shell.CurrentPage is ShowPage { BindingContext: GuaView }, "the computed reading");
             var id = ((ShowPage)Head.Shell.CurrentPage).ItemId;
             await Run(() => Head.Shell.Navigation.PopAsync());
             return await Run(() => App.businessService.GetGuaExample(id));
         }
+        await Fill("今年换工作好吗", true);
+        await SignIn(name, "pw123456");
         var first = await Save("今年换工作好吗", true);
         var second = await Save("合同能签成吗", false);
         Assert.Equal(("1", 1, "面试", 1), (first.Req!.rdoSex, first.Req.whyarea1, first.Req.whyareaName1, first.IsAsk));
@@ -123,8 +129,12 @@ public class AppFlowTests
         Assert.DoesNotContain("[]", detail.StrHtml); // the conclusion was asked in the device's language
         await Until(async () => (await App.businessService.GetStatistical()).UnreadCount == 0, "the reply marked read");
 
-        await Run(async () => { detail.IsSwitchToggled = false; await Task.Yield(); });
+        await Run(async () => { page.GetVisualTreeDescendants().OfType<Switch>().First().IsToggled = false; await Task.Yield(); });
         await Until(async () => (await App.businessService.GetGuaExample(id)).IsShowConclusion == 0 && !detail.IsWebViewVisible, "the conclusion hidden");
+        await Run(async () => { page.GetVisualTreeDescendants().OfType<RefreshView>().First().IsRefreshing = true; await Task.Yield(); });
+        await Until(() => !detail.IsRefreshing, "the pull refreshed");
+        Assert.False(detail.IsSwitchToggled);
+        Assert.Equal(0, (await Run(() => App.businessService.GetGuaExample(id))).IsShowConclusion);
 
         Head.PromptAnswers.Enqueue("谢谢老师");
         await Run(async () => { Tap(page, "回复"); await Task.Yield(); });
@@ -135,11 +145,24 @@ public class AppFlowTests
         await teacher.Post("api/Gua/SaveReplygua", new { Guaid = id, Who = 0, IsRead = 0, TheContent = "应期在秋" });
         await teacher.Send("2", "应期在秋", id);
         await Until(() => detail.ReplyguaItems.Any(r => r.TheContent == "应期在秋"), "the live reply");
+
+        // A message on another reading leaves this page's replies as they are.
+        var listedAtOther = new TaskCompletionSource<int>();
+        Action<int> seen = gua => { if (gua == id + 1000) listedAtOther.TrySetResult(detail.ReplyguaItems.Count); };
+        App.ChangeReplygua += seen;
+        await teacher.Send("2", "另一卦", id + 1000);
+        Assert.NotEqual(0, await listedAtOther.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        App.ChangeReplygua -= seen;
     }
 
     [Fact]
     public async Task AskedReadingsListPagesAndGrowsWhenAMessageArrives()
     {
+        // Opened before a sign-in has set a token, the page shows an empty list at once.
+        await SignIn(null);
+        var early = await Run(() => Head.GoTo("AskGuaListPage")).WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Empty(((AskGuaListModel)early.BindingContext).Items);
+
         await SignIn("teacher", "teacher123");
         var demo = await OtherUser.SignIn("demo", "demo123");
         var total = await Run(async () => (await App.businessService.GetIGetGuPageAsk(1, 1000)).Items.Count);
@@ -257,7 +280,7 @@ public class AppFlowTests
             form.SaveUserPasswordCommand.Execute(null);
             await Task.Yield();
         });
-        await Until(() => Preferences.Default.Get("Password", "") == "new78901", "the new password kept");
+        await Until(async () => await SecureStorage.Default.GetAsync("Password") == "new78901", "the new password kept");
         await SignIn(name, "new78901");
         Assert.Equal("小王", App.user.Nickname);
     }
@@ -294,9 +317,12 @@ public class AppFlowTests
             quiz.PreviousCommand.Execute(null);
             Assert.Equal(new[] { true, false, true, false }, quiz.MultiSelected);
             quiz.NextCommand.Execute(null);
-            quiz.SubmitQuizCommand.Execute(null);
+            Tap(page, "提交考试");
+            Tap(page, "提交考试");
         });
         await Until(() => Head.Shell.CurrentPage is QuizResultPage { BindingContext: QuizResultModel }, "the result");
+        await Task.Delay(300);
+        Assert.Single(Head.Shell.Navigation.NavigationStack.OfType<QuizResultPage>());
         var resultPage = Head.Shell.CurrentPage;
         var result = (QuizResultModel)resultPage.BindingContext;
         Assert.Equal("得分: 2/3", Shows(resultPage));
@@ -362,8 +388,26 @@ public class AppFlowTests
         Assert.NotNull(my.statisticalEntity);
         await Run(async () => { Tap(page, "更新"); await Task.Yield(); });
         await Until(PopupOpen<UpApp>, "the update popup");
-        await Run(async () => { Tap(Popup<UpApp>(), "更新"); await Task.Yield(); });
-        await Until(() => !Head.Shell.Navigation.ModalStack.Any(p => ((ContentPage)p).Content is UpApp), "the update popup closed");
+        object? closedWith = null;
+        await Run(async () =>
+        {
+            var popup = Popup<UpApp>();
+            popup.Closed += (_, e) => closedWith = e.Result;
+            Tap(popup, "更新");
+            Tap(popup, "取消");
+            await Task.Yield();
+        });
+        await Until(() => closedWith is false, "the download cancelled");
+        await Run(async () => { Tap(page, "更新"); await Task.Yield(); });
+        await Until(PopupOpen<UpApp>, "the update popup again");
+        await Run(async () =>
+        {
+            var popup = Popup<UpApp>();
+            popup.Closed += (_, e) => closedWith = e.Result;
+            Tap(popup, "更新");
+            await Task.Yield();
+        });
+        await Until(() => closedWith is true && !Head.Shell.Navigation.ModalStack.Any(p => ((ContentPage)p).Content is UpApp), "the update popup closed");
         Assert.True(new FileInfo(Path.Combine(FileSystem.CacheDirectory, AppInfo.PackageName + ".apk")).Length > 0);
 
         object? sent = null;
@@ -418,6 +462,7 @@ public class AppFlowTests
         var settings = await Run(async () => { Tap(my, "设置"); await Task.Yield(); return Head.Shell.CurrentPage; });
         Assert.IsType<SettingsPage>(settings);
         await Until(() => settings.FindByName<Picker>("PickerLanguage").ItemsSource != null, "the languages");
+        Assert.False(Preferences.Default.ContainsKey("languageCode"));
         await Run(async () =>
         {
             var picker = settings.FindByName<Picker>("PickerLanguage");
@@ -435,7 +480,7 @@ public class AppFlowTests
             (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture, Application.Current, AppResources.Culture) = (culture, ui, current, null);
         }
 
-        // Signing out: the my page shows the guest, and the closed message connection retries seconds apart.
+        // Signing out: the my page shows the guest, and the message connection stops for good.
         var console = new StringWriter();
         var output = Console.Out;
         Console.SetOut(TextWriter.Synchronized(console));
@@ -447,11 +492,14 @@ public class AppFlowTests
             Assert.False(Preferences.Default.ContainsKey("UserName"));
             await Until(() => Shows(Head.OpenTab(3)).StartsWith("游客 "), "the guest on the my page");
             await Task.Delay(1500);
+            // A message service made while no one is signed in has no connection to start.
+            await new APIServeric.SignalRService().StartAsync().WaitAsync(TimeSpan.FromSeconds(5));
         }
         finally
         {
             Console.SetOut(output);
         }
-        Assert.InRange(System.Text.RegularExpressions.Regex.Matches(console.ToString(), "连接").Count, 1, 10);
+        Assert.Contains("连接已停止", console.ToString());
+        Assert.DoesNotContain("重新连接", console.ToString());
     }
 }

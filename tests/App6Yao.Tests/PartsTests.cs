@@ -66,6 +66,8 @@ public class CommonTests
         Assert.Equal(-14.2, test1.CalculateEquationOfTime(test1.CalculateJulianDate(new DateTime(2000, 2, 11, 12, 0, 0))), 0);
         var sundial = test1.CalculateTrueSolarTime(new DateTime(2000, 11, 3, 12, 0, 0), 120, 8);
         Assert.True(Math.Abs((sundial - new DateTime(2000, 11, 3, 12, 16, 24)).TotalMinutes) < 1);
+        // Ten past midnight at 116.4° east on 11 February is still the evening before by the sun.
+        Assert.Equal(new DateTime(2000, 2, 10), test1.CalculateTrueSolarTime(new DateTime(2000, 2, 11, 0, 10, 0), 116.4, 8).Date);
     }
 
     [Theory]
@@ -94,5 +96,35 @@ public class CommonTests
     {
         Assert.Equal("戌亥", yaojs.XunKongOperation("甲", "子"));
         Assert.Equal("子丑", yaojs.XunKongOperation("甲", "寅"));
+    }
+}
+
+[Collection("app")] // the settings test reads the console too
+public class TrueSolarTimeTableTests
+{
+    /// <summary>The true solar time that CalTime prints for noon in the Beijing city area.</summary>
+    static TimeSpan SundialAtNoon(DateTime day)
+    {
+        var console = new StringWriter();
+        var output = Console.Out;
+        Console.SetOut(console);
+        try { new TrueSolarTime2().CalTime(day.AddHours(12), "北京市区"); }
+        finally { Console.SetOut(output); }
+        var shown = console.ToString().Split('\n').Last(line => line.Contains("秒"));
+        var parts = System.Text.RegularExpressions.Regex.Matches(shown, @"\d+").Select(m => int.Parse(m.Value)).ToArray();
+        return new TimeSpan(parts[3], parts[4], parts[5]);
+    }
+
+    [Fact]
+    public void TheDailyCorrectionMovesLessThanAMinuteFromDayToDay()
+    {
+        // The sundial's lead changes by at most about half a minute a day; a slipped table row jumps by minutes.
+        var last = SundialAtNoon(new DateTime(2000, 1, 1));
+        for (var day = new DateTime(2000, 1, 2); day.Year == 2000; day = day.AddDays(1))
+        {
+            var now = SundialAtNoon(day);
+            Assert.True(Math.Abs((now - last).TotalSeconds) < 45, $"{day:M}: {last} → {now}");
+            last = now;
+        }
     }
 }

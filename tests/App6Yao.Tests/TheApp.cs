@@ -86,7 +86,7 @@ public static class TheApp
         App6Yao.App.client = null;
         if (name == null) return;
         Preferences.Default.Set("UserName", name);
-        Preferences.Default.Set("Password", password);
+        await SecureStorage.Default.SetAsync("Password", password!);
         Assert.True(await App6Yao.App.AutoLogin());
     });
 
@@ -170,5 +170,5 @@ public sealed class OtherUser
         return id;
     }
 
-    public Task Send(string to, string message, int guaId) => Hub.SendAsync("SendMessage", new[] { to, message, guaId.ToString() });
+    public Task Send(string to, string message, int guaId) => Hub.SendAsync("SendMessage", to, message, guaId.ToString());
 }

@@ -45,15 +45,15 @@ namespace App6Yao.ViewModels
 
         string _strGuaConclusion;
         /// <summary>
-        /// Pull-to-refresh repeats the last SetexampleId call with the same arguments; before the
-        /// first call there is nothing to repeat, so only the spinner flag toggles.
+        /// Pull-to-refresh repeats the last SetexampleId call with the switch as it stands now;
+        /// before the first call there is nothing to repeat, so only the spinner flag toggles.
         /// </summary>
         private async Task RefreshItemsAsync()
         {
             IsRefreshing = true;
             if (_reqEntity != null)
             {
-                await SetexampleId(_reqEntity, _IsShowConclusion, _strGuaConclusion);
+                await SetexampleId(_reqEntity, IsSwitchToggled ? 1 : 0, _strGuaConclusion);
             }
             IsRefreshing = false;
         }
@@ -149,7 +149,7 @@ namespace App6Yao.ViewModels
         }
         /// <summary>
         /// Clears the replies first, so a null result or an exception leaves the list empty;
-        /// exceptions are swallowed and IsBusy is always reset.
+        /// exceptions are reported to Sentry and IsBusy is always reset.
         /// </summary>
         public async Task ExecuteLoadItemsCommand(int guid)//评论
         {
@@ -169,7 +169,7 @@ namespace App6Yao.ViewModels
             }
             catch (Exception ex)
             {
-
+                Sentry.SentrySdk.CaptureException(ex);
                 return;
             }
             finally
@@ -178,11 +178,12 @@ namespace App6Yao.ViewModels
             }
         }
         /// <summary>
-        /// Fired by App.ChangeReplygua; the load is started without awaiting it.
+        /// Fired by App.ChangeReplygua; a message on this page's reading starts the load without
+        /// awaiting it.
         /// </summary>
         private async void BindReplygua(int guaid)
         {
-            ExecuteLoadItemsCommand(guaid);
+            if (guaid == eid) ExecuteLoadItemsCommand(guaid);
         }
         /// <summary>
         /// async void: a failure in UpConclusionShow is not observed by the caller.

@@ -104,8 +104,7 @@ namespace App6Yao.ViewModels
                 OnPropertyChanged(nameof(TimeWarningColor));
 
                 // This fires on every set that leaves the time at or below zero. SubmitQuiz's
-                // _isSubmitting check only blocks repeats after the first submission has finished
-                // awaiting.
+                // _isSubmitting check blocks every call after the first.
                 if (_timeRemaining.TotalSeconds <= 0)
                 {
                     SubmitQuiz();  // 倒计时结束自动提交
@@ -146,9 +145,12 @@ namespace App6Yao.ViewModels
         public ICommand SubmitQuizCommand { get; }
         private async void SubmitQuiz()
         {
-            // _isSubmitting is only set after the backend call returns. A second call made while
-            // that call is awaiting is not blocked by this check.
+            // _isSubmitting is set before the backend call, so a second call made while that
+            // call is awaiting returns here.
             if (_isSubmitting) return;
+            // Setting this ends the countdown loop and makes any later SubmitQuiz call return at
+            // once.
+            _isSubmitting = true;
 
             // The current question's selection lives only in the bound arrays until it is saved.
             // Without this call the last answer would be left out of CollectAllAnswers.
@@ -169,9 +171,6 @@ namespace App6Yao.ViewModels
 
             var result = await App.businessService.SubmitQuiz(submission);
 
-            // Setting this ends the countdown loop and makes any later SubmitQuiz call return at
-            // once.
-            _isSubmitting = true;
             // 使用 ShellNavigationQueryParameters
             var queryParams = new ShellNavigationQueryParameters
             {
@@ -238,8 +237,8 @@ namespace App6Yao.ViewModels
         private void RestoreAnswer()
         {
             var question = CurrentQuestion;
-            // The single-choice array is reallocated for every question type. If no answer is
-            // stored, no change notice is raised for it.
+            // The single-choice array is reallocated for every question type, and the page is
+            // told, so its options write into the array that is saved.
             SelectedOption = new bool[question.Options.Count];
 
             if (IsSingleChoice)
@@ -250,8 +249,8 @@ namespace App6Yao.ViewModels
                     {
                         SelectedOption[i] = question.Options[i].OptionKey == question.UserAnswer;
                     }
-                    OnPropertyChanged(nameof(SelectedOption));
                 }
+                OnPropertyChanged(nameof(SelectedOption));
             }
             else if (IsMultiChoice)
             {

@@ -180,9 +180,8 @@ namespace App6Yao.ViewModels
                 }
                 IsBusy = true;
                 // This overwrites the display label with a code. After a failed save the field
-                // holds "1" or "0", and a retry would convert it again. A "1" is not the male
-                // label, so it would become "0".
-                RequestEntity.rdoSex = RequestEntity.rdoSex == AppResources.男 ? "1" : "0";
+                // holds "1" or "0", and a retry keeps a "1" as male.
+                RequestEntity.rdoSex = RequestEntity.rdoSex == AppResources.男 || RequestEntity.rdoSex == "1" ? "1" : "0";
                 RequestEntity.whyarea = SelectedFirstLevelItem.id;
                 RequestEntity.whyareaName = SelectedFirstLevelItem.TypeName;
                 if (SelectedSecondLevelItem != null)

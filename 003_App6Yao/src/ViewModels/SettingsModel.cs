@@ -16,7 +16,7 @@ namespace App6Yao.ViewModels
         private async Task LoginOut()
         {
             Preferences.Default.Remove("UserName");
-            Preferences.Default.Remove("Password");
+            SecureStorage.Default.Remove("Password");
             StatisticalEntity.Token = null;
             StatisticalEntity.User = new bz_admin();
             App.user = new bz_admin { Role = 3 };

@@ -81,7 +81,7 @@ namespace App6Yao.ViewModels
         {
             if (!await PasswordsAgree()) return;
             var id = await App.businessService.UpPassword(UserId.ToString(), Password!);
-            if (id > 0) Preferences.Default.Set("Password", Password);
+            if (id > 0) await SecureStorage.Default.SetAsync("Password", Password!);
             await Tip(id > 0 ? AppResources.保存 + " ✓" : AppResources.保存 + " ✗");
         }
 
@@ -116,7 +116,7 @@ namespace App6Yao.ViewModels
                 }
                 if (await App.businessService.UserRegister(admin) <= 0) return;
                 Preferences.Default.Set("UserName", UserName);
-                Preferences.Default.Set("Password", Password);
+                await SecureStorage.Default.SetAsync("Password", Password!);
                 await App.AutoLogin();
                 App.OnNumChanged();
                 Load(App.user);

@@ -16,13 +16,8 @@ public partial class AskGuaListPage
 
     public AskGuaListPage()
     {
-        // Spins on the calling thread until a token is set; constructing this page before sign-in
-        // completes blocks that thread, and the binding context, UI and event subscription below
-        // only exist after the loop exits.
-        do
-        {
-
-        } while (String.IsNullOrEmpty(Entity.StatisticalEntity.Token));
+        // The list loads only once a token is set: on appearing, or on the App.ChangeNum that a
+        // sign-in raises.
         BindingContext = _viewModel = new AskGuaListModel();
         InitializeComponent();
         // Each construction adds another handler, so every instance reloads its list on each
@@ -39,7 +34,7 @@ public partial class AskGuaListPage
     {
         base.OnAppearing();
 
-        _viewModel.OnAppearing();
+        if (!String.IsNullOrEmpty(Entity.StatisticalEntity.Token)) _viewModel.OnAppearing();
     }
 
     /// <summary>点一条问卦：打开它的详情来解答</summary>

@@ -88,7 +88,7 @@ public partial class LoginPage : Popup
         if (t != null)
         {
             Preferences.Default.Set("UserName", userName);
-            Preferences.Default.Set("Password", Password);
+            await SecureStorage.Default.SetAsync("Password", Password);
             App.user = t;
             if (t.Role != 3)
             {

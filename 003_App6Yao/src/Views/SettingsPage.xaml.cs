@@ -84,15 +84,18 @@ public partial class SettingsPage : ContentPage
             var status = await Permissions.RequestAsync<Permissions.PostNotifications>();
             if (status != PermissionStatus.Granted)
             {
-                await Permissions.RequestAsync<Permissions.PostNotifications>();
+                if (await Permissions.RequestAsync<Permissions.PostNotifications>() != PermissionStatus.Granted)
+                    switchN.IsToggled = false;
                 return;
             }
         }
     }
 
+    private bool _settingDefault;
+
     private void PickerLanguage_SelectedIndexChanged(object sender, EventArgs e)
     {
-        if (PickerLanguage.SelectedItem is LanguageItem selectedItem)
+        if (!_settingDefault && PickerLanguage.SelectedItem is LanguageItem selectedItem)
         {
             // Saved under "languageCode" for the next start; the interface language does not
             // change until the app restarts.
@@ -103,21 +106,23 @@ public partial class SettingsPage : ContentPage
 
     private void SetDefaultLanguage(ObservableCollection<LanguageItem> items)
     {
-        string currentCulture = CultureInfo.CurrentCulture.Name;
+        // The saved language comes first, then the current culture.
+        string currentCulture = Preferences.Default.Get("languageCode", CultureInfo.CurrentCulture.Name);
         // Matching is on the exact culture name, so "en-GB" does not match "en-US" and falls
         // through to the first entry, "zh-CN".
         var defaultItem = items.FirstOrDefault(item => item.Name == currentCulture);
 
+        // Setting SelectedItem raises SelectedIndexChanged; opening the page saves nothing.
+        _settingDefault = true;
         if (defaultItem != null)
         {
-            // Setting SelectedItem raises SelectedIndexChanged, so opening the page writes this
-            // culture to the "languageCode" preference even if the user picks nothing.
             PickerLanguage.SelectedItem = defaultItem;
         }
         else
         {
             PickerLanguage.SelectedItem = items.FirstOrDefault(); // Fallback default selection
         }
+        _settingDefault = false;
     }
 
     public class LanguageItem

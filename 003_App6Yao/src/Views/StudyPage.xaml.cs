@@ -60,7 +60,7 @@ public partial class StudyPage : ContentPage
         }
         catch (Exception ex)
         {
-            // 保留异常处理但不显示消息
+            await DisplayAlert(AppResources.TipsText, "网络错误", AppResources.OKText);
         }
         finally
         {

@@ -34,14 +34,13 @@ public partial class UpApp : Popup
 
     private async void But_qx_Clicked(object sender, EventArgs e)
     {
+        // A running download is cancelled here, and Button_Clicked, which holds _isClosing while
+        // it runs, then closes the popup.
+        _cts?.Cancel();
         if (_isClosing) return;
 
         try
         {
-            // While a download runs, Button_Clicked has set _isClosing, so the return above skips
-            // this cancel; it only reaches a token when no download holds the flag.
-            _cts?.Cancel();
-
             await ClosePopup(false);
         }
         finally
@@ -75,9 +74,11 @@ public partial class UpApp : Popup
             progressBar.IsVisible = true;
             var progress = new Progress<double>(p => progressBar.Progress = p);
 
+            bool downloaded = false;
             try
             {
                 await updateService.DownloadUpdateAsync(downloadAppFileUrl, downloadPath, progress, cancellationToken);
+                downloaded = true;
             }
             catch (OperationCanceledException)
             {
@@ -88,12 +89,12 @@ public partial class UpApp : Popup
                 Console.WriteLine($"Error downloading update: {ex.Message}");
             }
             // Reached whether the download finished, was cancelled or failed, because both catches
-            // swallow the exception, so the popup always closes with true after an attempt.
+            // swallow the exception; the popup closes with true only when the file was downloaded.
             progressBar.IsVisible = false;
             // ClosePopup returns at once while _isClosing is true, so it must be cleared here or
             // the popup would stay open.
             _isClosing = false;
-            await ClosePopup(true);
+            await ClosePopup(downloaded);
         }
         finally
         {

@@ -90,6 +90,7 @@ namespace Common.TrueSolarTime
             // 465.63 − 480 ≈ −14.37.
             double solarTimeAdjustment = (longitude / 15.0) * 60 - timezoneOffset * 60; // 将小时转换为分钟
             double trueSolarTime = localTimeInMinutes + equationOfTime + solarTimeAdjustment;
+            double dayShift = Math.Floor(trueSolarTime / 1440.0);
 
             // 取模以确保时间在 24 小时范围内
             trueSolarTime %= 1440.0; // 1440分钟 = 24小时
@@ -104,8 +105,8 @@ namespace Common.TrueSolarTime
             int minutes = (int)(trueSolarTime % 60.0);
             int seconds = (int)((trueSolarTime - (int)trueSolarTime) * 60.0);
 
-            // The date stays that of localTime even when the adjustment crossed midnight.
-            return new DateTime(localTime.Year, localTime.Month, localTime.Day, hours, minutes, seconds);
+            // The date moves by the days that the adjustment crossed midnight.
+            return new DateTime(localTime.Year, localTime.Month, localTime.Day, hours, minutes, seconds).AddDays(dayShift);
         }
     }
 

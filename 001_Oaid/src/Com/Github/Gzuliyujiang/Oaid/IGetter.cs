@@ -103,7 +103,7 @@ namespace Com.Github.Gzuliyujiang.Oaid {
 			const string __id = "onOAIDGetError.(Ljava/lang/Exception;)V";
 			try {
 				JniArgumentValue* __args = stackalloc JniArgumentValue [1];
-				__args [0] = new JniArgumentValue (p0 == null ? IntPtr.Zero : ((global::Java.Lang.Object) p0).Handle);
+				__args [0] = new JniArgumentValue (p0 == null ? IntPtr.Zero : ((global::Java.Lang.Throwable) p0).Handle);
 				_members_com_github_gzuliyujiang_oaid_IGetter.InstanceMethods.InvokeAbstractVoidMethod (__id, this, __args);
 			} finally {
 				GC.KeepAlive (p0);
