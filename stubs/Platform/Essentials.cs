@@ -1,6 +1,7 @@
 // Stand-in for what a MAUI platform head provides: the UI thread and its dispatcher, and the Essentials
 // implementations the app calls (Preferences kept in a JSON file, SecureStorage in a file that only this
-// user may read, FileSystem, Launcher, AppInfo, VersionTracking, DeviceDisplay) and the permission answers. Init wires them in where a platform head would.
+// user may read, FileSystem, Launcher, AppInfo, VersionTracking, DeviceDisplay) and the permission
+// answers. Init wires them in where a platform head would.
 using System.Collections.Concurrent;
 using System.Reflection;
 using System.Text.Json;
