@@ -386,28 +386,25 @@ public class AppFlowTests
         });
         Assert.True(my.IsUpapp);
         Assert.NotNull(my.statisticalEntity);
-        await Run(async () => { Tap(page, "更新"); await Task.Yield(); });
-        await Until(PopupOpen<UpApp>, "the update popup");
-        object? closedWith = null;
-        await Run(async () =>
+        // Opens the update popup, taps its 更新 (and then 取消 to cancel), and gives what the popup closed with.
+        async Task<object?> Update(bool cancel)
         {
-            var popup = Popup<UpApp>();
-            popup.Closed += (_, e) => closedWith = e.Result;
-            Tap(popup, "更新");
-            Tap(popup, "取消");
-            await Task.Yield();
-        });
-        await Until(() => closedWith is false, "the download cancelled");
-        await Run(async () => { Tap(page, "更新"); await Task.Yield(); });
-        await Until(PopupOpen<UpApp>, "the update popup again");
-        await Run(async () =>
-        {
-            var popup = Popup<UpApp>();
-            popup.Closed += (_, e) => closedWith = e.Result;
-            Tap(popup, "更新");
-            await Task.Yield();
-        });
-        await Until(() => closedWith is true && !Head.Shell.Navigation.ModalStack.Any(p => ((ContentPage)p).Content is UpApp), "the update popup closed");
+            await Run(async () => { Tap(page, "更新"); await Task.Yield(); });
+            await Until(PopupOpen<UpApp>, "the update popup");
+            object? closedWith = null;
+            await Run(async () =>
+            {
+                var popup = Popup<UpApp>();
+                popup.Closed += (_, e) => closedWith = e.Result;
+                Tap(popup, "更新");
+                if (cancel) Tap(popup, "取消");
+                await Task.Yield();
+            });
+            await Until(() => closedWith != null && !Head.Shell.Navigation.ModalStack.Any(p => ((ContentPage)p).Content is UpApp), "the update popup closed");
+            return closedWith;
+        }
+        Assert.Equal(false, await Update(cancel: true));
+        Assert.Equal(true, await Update(cancel: false));
         Assert.True(new FileInfo(Path.Combine(FileSystem.CacheDirectory, AppInfo.PackageName + ".apk")).Length > 0);
 
         object? sent = null;
