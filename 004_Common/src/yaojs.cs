@@ -17,17 +17,17 @@ namespace Common
        /// <returns></returns>
        public static  int yaoguajg(string yao,out bool IsDy,out int Dy)
         {
-            int ygR = 0;
+            int result = 0;
             IsDy = false;
             Dy = 0;
             // Only '0' characters are counted. With four or more zeros, none of the branches
             // match, and the result is 0 with IsDy false and Dy 0.
-            int xn = Regex.Matches(yao, "0").Count;
-            if (xn == 0) { IsDy = true; Dy = 0; ygR = 1; }
-            if (xn == 1) { ygR = 0;  Dy = 0; }
-            if (xn == 2) { ygR = 1; Dy = 1; }
-            if (xn == 3) { IsDy = true; Dy = 1; ygR = 0; }
-            return ygR;
+            int zeroCount = Regex.Matches(yao, "0").Count;
+            if (zeroCount == 0) { IsDy = true; Dy = 0; result = 1; }
+            if (zeroCount == 1) { result = 0;  Dy = 0; }
+            if (zeroCount == 2) { result = 1; Dy = 1; }
+            if (zeroCount == 3) { IsDy = true; Dy = 1; result = 0; }
+            return result;
         }
         /// <summary>
         /// 计算旬空。输入直甲和日地支，返回旬空（两个地支）
@@ -41,29 +41,29 @@ namespace Common
             string ZhiStr = " 子丑寅卯辰巳午未申酉戌亥";
             // The leading space in both strings makes stems index 1–10 and branches 1–12. Input
             // that is not found gives -1.
-            int x1 = GanStr.IndexOf(TianGan);
-            int x2 = ZhiStr.IndexOf(zhi);
-            // Example: 甲 (1) with 子 (1) gives x11 = 9 and x3 = 10, so the result is ZhiStr[11] and
-            // ZhiStr[12], "戌亥". The largest possible x3 after wrapping is 9, so x3 + 2 stays
-            // within the string.
-            int x11 = 10 - x1;
-            int x3 = x2 + x11;
-            if (x3 >= 12) { x3 = x3 - 12; }
+            int ganIndex = GanStr.IndexOf(TianGan);
+            int zhiIndex = ZhiStr.IndexOf(zhi);
+            // Example: 甲 (1) with 子 (1) gives stemsToGui = 9 and lastZhi = 10, so the result is
+            // ZhiStr[11] and ZhiStr[12], "戌亥". The largest possible lastZhi after wrapping is 9,
+            // so lastZhi + 2 stays within the string.
+            int stemsToGui = 10 - ganIndex;
+            int lastZhi = zhiIndex + stemsToGui;
+            if (lastZhi >= 12) { lastZhi = lastZhi - 12; }
 
-            string xk1 = ZhiStr[x3 + 1].ToString();
-            string xk2 = ZhiStr[x3 + 2].ToString();
+            string kong1 = ZhiStr[lastZhi + 1].ToString();
+            string kong2 = ZhiStr[lastZhi + 2].ToString();
 
-            return xk1 + xk2;
+            return kong1 + kong2;
         }
 
 
         public static char 转换数字(char x)
         {
-            string g ="零一二三四五六七八九";
-            string k = "0123456789";
-            // A char outside '0'–'9' makes IndexOf return -1, and indexing g then throws
-            // IndexOutOfRangeException.
-            return g[k.IndexOf(x)];
+            string chineseDigits ="零一二三四五六七八九";
+            string digits = "0123456789";
+            // A char outside '0'–'9' makes IndexOf return -1, and indexing chineseDigits
+            // then throws IndexOutOfRangeException.
+            return chineseDigits[digits.IndexOf(x)];
         }
 
 

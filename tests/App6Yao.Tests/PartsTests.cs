@@ -59,15 +59,15 @@ public class CommonTests
     public void SunLongitudeAndEquationOfTimeMatchPublishedValues()
     {
         // Equinox 2000-03-20 07:35 UT and solstice 2000-06-21 01:48 UT.
-        Assert.True(AngleGap(0, test1.CalculateSolarLongitude(test1.CalculateJulianDate(new DateTime(2000, 3, 20, 7, 35, 0)))) < 0.05);
-        Assert.True(AngleGap(90, test1.CalculateSolarLongitude(test1.CalculateJulianDate(new DateTime(2000, 6, 21, 1, 48, 0)))) < 0.05);
+        Assert.True(AngleGap(0, SolarTimeFormula.CalculateSolarLongitude(SolarTimeFormula.CalculateJulianDate(new DateTime(2000, 3, 20, 7, 35, 0)))) < 0.05);
+        Assert.True(AngleGap(90, SolarTimeFormula.CalculateSolarLongitude(SolarTimeFormula.CalculateJulianDate(new DateTime(2000, 6, 21, 1, 48, 0)))) < 0.05);
         // Sundials run about 16.4 minutes fast on 3 November and 14.2 minutes slow on 11 February.
-        Assert.Equal(16.4, test1.CalculateEquationOfTime(test1.CalculateJulianDate(new DateTime(2000, 11, 3, 12, 0, 0))), 0);
-        Assert.Equal(-14.2, test1.CalculateEquationOfTime(test1.CalculateJulianDate(new DateTime(2000, 2, 11, 12, 0, 0))), 0);
-        var sundial = test1.CalculateTrueSolarTime(new DateTime(2000, 11, 3, 12, 0, 0), 120, 8);
+        Assert.Equal(16.4, SolarTimeFormula.CalculateEquationOfTime(SolarTimeFormula.CalculateJulianDate(new DateTime(2000, 11, 3, 12, 0, 0))), 0);
+        Assert.Equal(-14.2, SolarTimeFormula.CalculateEquationOfTime(SolarTimeFormula.CalculateJulianDate(new DateTime(2000, 2, 11, 12, 0, 0))), 0);
+        var sundial = SolarTimeFormula.CalculateTrueSolarTime(new DateTime(2000, 11, 3, 12, 0, 0), 120, 8);
         Assert.True(Math.Abs((sundial - new DateTime(2000, 11, 3, 12, 16, 24)).TotalMinutes) < 1);
         // Ten past midnight at 116.4° east on 11 February is still the evening before by the sun.
-        Assert.Equal(new DateTime(2000, 2, 10), test1.CalculateTrueSolarTime(new DateTime(2000, 2, 11, 0, 10, 0), 116.4, 8).Date);
+        Assert.Equal(new DateTime(2000, 2, 10), SolarTimeFormula.CalculateTrueSolarTime(new DateTime(2000, 2, 11, 0, 10, 0), 116.4, 8).Date);
     }
 
     [Theory]
@@ -87,7 +87,7 @@ public class CommonTests
     public void LocalMeanTimeComesFromTheLongitude()
     {
         // 12:00 Beijing is 04:00 UT; 116.46° east adds 7 h 45 min 50 s.
-        var local = TrueSolarTime2.CalculateTrueSolarTime(new DateTime(2000, 1, 1, 12, 0, 0), 116.46);
+        var local = TrueSolarTimeTable.CalculateTrueSolarTime(new DateTime(2000, 1, 1, 12, 0, 0), 116.46);
         Assert.Equal(new TimeSpan(11, 45, 50), TimeSpan.FromSeconds(Math.Floor(local.TimeOfDay.TotalSeconds)));
     }
 
@@ -108,7 +108,7 @@ public class TrueSolarTimeTableTests
         var console = new StringWriter();
         var output = Console.Out;
         Console.SetOut(console);
-        try { new TrueSolarTime2().CalTime(day.AddHours(12), "北京市区"); }
+        try { new TrueSolarTimeTable().CalTime(day.AddHours(12), "北京市区"); }
         finally { Console.SetOut(output); }
         var shown = console.ToString().Split('\n').Last(line => line.Contains("秒"));
         var parts = System.Text.RegularExpressions.Regex.Matches(shown, @"\d+").Select(m => int.Parse(m.Value)).ToArray();

@@ -6,7 +6,7 @@ namespace Common
     /// All tables are static and shared by every instance; each constructor call refills the same
     /// arrays before any lookup runs.
     /// </summary>
-    public class TrueSolarTime2
+    public class TrueSolarTimeTable
     {
 
         #region 地方标时与所生节气天数分数
@@ -61,7 +61,7 @@ namespace Common
         /// <summary>
         /// 程序准备计算真太阳时
         /// </summary>
-        public TrueSolarTime2()
+        public TrueSolarTimeTable()
         {
 
             // 加载地方时间进行计算

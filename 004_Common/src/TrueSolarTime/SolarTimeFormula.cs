@@ -2,7 +2,7 @@ using System;
 
 namespace Common.TrueSolarTime
 {
-    public class test1
+    public class SolarTimeFormula
     {
       public static void test()
         {
