@@ -60,7 +60,7 @@ namespace APIServeric
         /// 获取登陆密钥
         /// </summary>
         /// <returns></returns>
-        public async Task<bz_admin?> Gettocken(string userName, string pass, string os = "国内-安卓")
+        public async Task<bz_admin?> GetToken(string userName, string pass, string os = "国内-安卓")
         {
             Dictionary<string, string> keyValues = new Dictionary<string, string>();
             keyValues["UserName"] = userName;
@@ -125,7 +125,7 @@ namespace APIServeric
         /// <param name="pageIndex"></param>
         /// <param name="pageSize"></param>
         /// <returns></returns>
-        public async Task<YPagesEntity<GuaExample>> GetIGetGuPageAsk(int pageIndex, int pageSize)
+        public async Task<YPagesEntity<GuaExample>> GetGuPageAsk(int pageIndex, int pageSize)
         {
             Dictionary<string, string> keyValues = new Dictionary<string, string>();
             keyValues["pageIndex"] = pageIndex.ToString();
@@ -167,7 +167,7 @@ namespace APIServeric
         /// 获取历史消息
         /// </summary>
         /// <returns></returns>
-        public async Task<List<ReplyguaEntity>> GetGetReplygua(string guid)
+        public async Task<List<ReplyguaEntity>> GetReplygua(string guid)
         {
             Dictionary<string, string> keyValues = new Dictionary<string, string>();
             keyValues["guid"] = guid;
@@ -492,7 +492,7 @@ namespace APIServeric
             keyValues["pageSize"] = pageSize.ToString();
             BaseRequest request = new BaseRequest();
             request.Method = Method.Post;
-            // This uses the same route as GetIGetGuPageAsk, so both methods return the same pages
+            // This uses the same route as GetGuPageAsk, so both methods return the same pages
             // for the same arguments.
             request.Route = "api/Gua/GetGuPageAsk";
             request.ContentType = "application/x-www-form-urlencoded";
@@ -850,7 +850,7 @@ namespace APIServeric
         public async Task<List<BookEntity>> GetBooks(int? takeCount=null)
         {
             // The header is read from StatisticalEntity.Token when the call starts. Calling this
-            // before Gettocken succeeds sends "Bearer " followed by whatever token is stored at
+            // before GetToken succeeds sends "Bearer " followed by whatever token is stored at
             // that moment.
             string bearerToken = $"Bearer {StatisticalEntity.Token}";
 
@@ -916,7 +916,7 @@ namespace APIServeric
         /// 获取阅读内容
         /// </summary>
         /// <returns></returns>
-        public async Task<BookContentEntity?> GetBookConten(int ChapterId)
+        public async Task<BookContentEntity?> GetBookContent(int ChapterId)
         {
 
       

@@ -53,7 +53,7 @@ namespace App6Yao
         public static async Task<bool> AutoLogin()
         {
             if (!Preferences.Default.ContainsKey("UserName")) return false;
-            var result = await businessService.Gettocken(Preferences.Default.Get("UserName", ""), await SecureStorage.Default.GetAsync("Password") ?? "");
+            var result = await businessService.GetToken(Preferences.Default.Get("UserName", ""), await SecureStorage.Default.GetAsync("Password") ?? "");
             if (result == null) return false;
             user = result;
             if (user.Role != 3) await loginSignalRService();

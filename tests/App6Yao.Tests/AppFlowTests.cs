@@ -165,7 +165,7 @@ public class AppFlowTests
 
         await SignIn("teacher", "teacher123");
         var demo = await OtherUser.SignIn("demo", "demo123");
-        var total = await Run(async () => (await App.businessService.GetIGetGuPageAsk(1, 1000)).Items.Count);
+        var total = await Run(async () => (await App.businessService.GetGuPageAsk(1, 1000)).Items.Count);
         for (; total < 11; total++) await demo.Ask("第" + total + "问");
 
         var page = await Run(() => Head.GoTo("AskGuaListPage"));
@@ -194,7 +194,7 @@ public class AppFlowTests
         Head.PromptAnswers.Enqueue(text);
         await Run(async () => { Tap(page, "回复"); await Task.Yield(); });
         await Until(() => Rows(page.GetVisualTreeDescendants().OfType<CollectionView>().First()).Select(Shows).Contains(text), "the reply listed");
-        Assert.Contains(await Run(() => App.businessService.GetGetReplygua(id.ToString())), r => r.TheContent == text && r.Who == who);
+        Assert.Contains(await Run(() => App.businessService.GetReplygua(id.ToString())), r => r.TheContent == text && r.Who == who);
     }
 
     [Fact]

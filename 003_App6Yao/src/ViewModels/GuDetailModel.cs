@@ -159,7 +159,7 @@ namespace App6Yao.ViewModels
             {
 
                 ReplyguaItems.Clear();
-                var items = await App.businessService.GetGetReplygua(guid.ToString());
+                var items = await App.businessService.GetReplygua(guid.ToString());
                 if (items == null) return;
                 foreach (var item in items)
                 {

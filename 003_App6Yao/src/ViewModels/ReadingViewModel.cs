@@ -40,7 +40,7 @@ namespace App6Yao.ViewModels
                 IsBusy = true;
                 // ChapterId must be an integer string. int.Parse throws on anything else, and the
                 // finally block still clears IsBusy.
-                BookContent = await App.businessService.GetBookConten(int.Parse(ChapterId!));
+                BookContent = await App.businessService.GetBookContent(int.Parse(ChapterId!));
                 // Removes HTML named entities such as "&nbsp;" rather than decoding them. Numeric
                 // entities like "&#39;" do not match \w+ after & and are kept.
                 BookContent.Content = Regex.Replace(BookContent.Content, @"&\w+;", string.Empty);

@@ -38,7 +38,7 @@ namespace App6Yao.ViewModels
             await ExecuteLoadItemsCommand();
         }
 
-        public async void NextPag(object? obj)
+        public async void NextPage(object? obj)
         {
             if (Items.Count < PageSize) return;
             PageIndex++;
@@ -57,7 +57,7 @@ namespace App6Yao.ViewModels
         }
 
         protected override Task<YPagesEntity<GuaExample>> GetPage(int pageIndex, int pageSize) =>
-            App.businessService.GetIGetGuPageAsk(pageIndex, pageSize);
+            App.businessService.GetGuPageAsk(pageIndex, pageSize);
 
         public void OnAppearing() => LoadItemsCommand.Execute(null);
     }

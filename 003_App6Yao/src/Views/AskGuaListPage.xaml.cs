@@ -51,6 +51,6 @@ public partial class AskGuaListPage
     }
     private void Button_Clicked_1(object sender, EventArgs e)
     {
-        _viewModel.NextPag(null);
+        _viewModel.NextPage(null);
     }
 }

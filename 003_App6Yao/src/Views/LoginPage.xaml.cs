@@ -44,7 +44,7 @@ public partial class LoginPage : Popup
             CanBeDismissedByTappingOutsideOfPopup = false;
             _isClosing = true;
 
-            if (await Gettocken())
+            if (await GetToken())
             {
                 MainThread.BeginInvokeOnMainThread(() =>
                 {
@@ -75,7 +75,7 @@ public partial class LoginPage : Popup
             await ClosePopup(true);
         }
     }
-    private async Task<bool> Gettocken()
+    private async Task<bool> GetToken()
     {
         bool r = false;
         var userName = entryUserName.Text;
@@ -84,7 +84,7 @@ public partial class LoginPage : Popup
         {
             return r;
         }
-        var t = await App.businessService.Gettocken(userName, Password, "国内-安卓" );
+        var t = await App.businessService.GetToken(userName, Password, "国内-安卓" );
         if (t != null)
         {
             Preferences.Default.Set("UserName", userName);

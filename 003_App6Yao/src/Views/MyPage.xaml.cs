@@ -24,11 +24,11 @@ public partial class MyPage : ContentPage
         base.OnAppearing(); // 调用基类方法
         // Each time the page appears, sign-in runs again through App.AutoLogin before anything
         // else on the page is used.
-        await UserLongGettocken();
+        await UserLoginGetToken();
 
     }
 
-    public async Task<bool> UserLongGettocken()
+    public async Task<bool> UserLoginGetToken()
     {
         bool reslut = false;
         try

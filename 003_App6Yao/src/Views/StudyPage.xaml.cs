@@ -54,7 +54,7 @@ public partial class StudyPage : ContentPage
 
             // The auto-login result is ignored; books are fetched whether or not login succeeded,
             // and a network failure only shows an alert here before the fetch still runs.
-            await UserLongGettocken();      //检查自动登录
+            await UserLoginGetToken();      //检查自动登录
 
             await _viewModel.GetBooksAsync();
         }
@@ -73,7 +73,7 @@ public partial class StudyPage : ContentPage
     /// <summary>
     /// 创建或刷新UserLongRequestData对象,并获取用户Token和唯一标识符
     /// </summary>
-    public async Task<bool> UserLongGettocken()
+    public async Task<bool> UserLoginGetToken()
     {
         bool result = false;
         try

@@ -29,12 +29,12 @@ namespace App6Yao.Views
             base.OnAppearing();
             // Login runs before loading so the list request goes out after the session is set up;
             // a failed login still loads.
-            await UserLongGettocken();
+            await UserLoginGetToken();
 
             await ((YaoGuaRecordModel)BindingContext).ExecuteLoadItemsCommand();
         }
 
-        public async Task<bool> UserLongGettocken()
+        public async Task<bool> UserLoginGetToken()
         {
             var isOK = false;
             try
@@ -83,7 +83,7 @@ namespace App6Yao.Views
         }
         private void Button_Clicked_1(object sender, EventArgs e)
         {
-            _viewModel.NextPag(null);
+            _viewModel.NextPage(null);
         }
     }
 }
