@@ -45,7 +45,7 @@ namespace App6Yao.ViewModels
 
         string _strGuaConclusion;
         /// <summary>
-        /// Pull-to-refresh repeats the last SetexampleId call with the switch as it stands now;
+        /// Pull-to-refresh repeats the last SetExampleId call with the switch as it stands now;
         /// before the first call there is nothing to repeat, so only the spinner flag toggles.
         /// </summary>
         private async Task RefreshItemsAsync()
@@ -53,7 +53,7 @@ namespace App6Yao.ViewModels
             IsRefreshing = true;
             if (_reqEntity != null)
             {
-                await SetexampleId(_reqEntity, IsSwitchToggled ? 1 : 0, _strGuaConclusion);
+                await SetExampleId(_reqEntity, IsSwitchToggled ? 1 : 0, _strGuaConclusion);
             }
             IsRefreshing = false;
         }
@@ -61,7 +61,7 @@ namespace App6Yao.ViewModels
         /// Stores its arguments for RefreshItemsAsync, then shows either the given conclusion or a
         /// queued-message placeholder until the service returns one.
         /// </summary>
-        public async Task SetexampleId(Entity.ReqEntity reqEntity, int IsShowConclusion, string strGuaConclusion)
+        public async Task SetExampleId(Entity.ReqEntity reqEntity, int IsShowConclusion, string strGuaConclusion)
         {
             _reqEntity = reqEntity;
             _IsShowConclusion = IsShowConclusion;
@@ -81,10 +81,9 @@ namespace App6Yao.ViewModels
             }
           
             IsWebViewVisible = IsSwitchToggled;
-            var replyresult = "";
             if (string.IsNullOrEmpty(strGuaConclusion))
             {
-                StrHtml = replyresult = App6Yao.Resources.Strings.AppResources.人工智能解卦_排队中;
+                StrHtml = App6Yao.Resources.Strings.AppResources.人工智能解卦_排队中;
                 // A saved language preference wins over the device language; "zh-CN" is only the
                 // fallback for reading the preference.
                 string languageCode = "zh-CN";
@@ -102,30 +101,28 @@ namespace App6Yao.ViewModels
                 {
                     // A null Data turns the placeholder into null rather than keeping the queued
                     // message.
-                    var ss = result.Data?.ToString();
-                    replyresult = ss;
-                    StrHtml = ss;
+                    StrHtml = result.Data?.ToString();
                     await _apiService.SendEventAsync(3);
                 }
             }
             else
             {
-                StrHtml = replyresult = strGuaConclusion;
+                StrHtml = strGuaConclusion;
                 await _apiService.SendEventAsync(3);
             }
         }
 
-        public async Task<bool> uPRead(int guid, int who, int read)
+        public async Task<bool> UpRead(int guid, int who, int read)
         {
-            bool rr = false;
+            bool updated = false;
             int i = await App.businessService.UpReadReplygua(guid, who, read);
             if (i > 0)
             {
-                rr = true;
+                updated = true;
                 App.OnChangeAskChanged();
                 App.OnNumChanged();
             }
-            return rr;
+            return updated;
         }
 
         private bool _isSwitchToggled;

@@ -20,9 +20,9 @@ namespace App6Yao.ViewModels
             // Clearing first means a failed fetch leaves an empty list; a null list throws in the
             // loop.
             Books.Clear();
-            List<BookEntity> li = await App.businessService.GetBooks(0);
+            List<BookEntity> books = await App.businessService.GetBooks(0);
             
-            foreach (BookEntity book in li)
+            foreach (BookEntity book in books)
             {
                 Books.Add(book);
             }

@@ -13,7 +13,7 @@ namespace App6Yao.ViewModels
     {
 
         StatisticalEntity _statisticalEntity;
-        public Command GotoSakCommand { get; }
+        public Command GotoAskCommand { get; }
         public Command GotoSetCommand { get; set; }
         public Command IsloginOutCommand { get; }
         public Command UseerModifyCommand { get; }
@@ -26,7 +26,7 @@ namespace App6Yao.ViewModels
 
         public MyPageModel()
         {
-            GotoSakCommand = new Command(GotoAsk);
+            GotoAskCommand = new Command(GotoAsk);
             GotoSetCommand = new Command(GotoSet);
             IsloginOutCommand = new Command(IsloginOutF);
             UseerModifyCommand = new Command(UseerModifyF);
@@ -35,7 +35,7 @@ namespace App6Yao.ViewModels
             AboutMeCommand = new Command(AboutMe);
             GoyyzfsCommand = new Command(Goyyzfs);
             FeedbackCommand = new Command(Feedback);
-            GoUpAppCommand = new Command(upapp);
+            GoUpAppCommand = new Command(GoUpApp);
             try
             {
                 // InitAsync is async, so this catch only sees exceptions thrown before its first
@@ -216,7 +216,7 @@ namespace App6Yao.ViewModels
         {
             var url = "https://www.divination-site.example/syg.html";
             // The page is fetched synchronously on the UI thread before the popup opens.
-            string fb2k = GetHTMLByURL(url);
+            string html = GetHTMLByURL(url);
 
             DisplayInfo mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
             // Display size is in physical pixels; dividing by Density gives device-independent
@@ -224,8 +224,8 @@ namespace App6Yao.ViewModels
             double width = mainDisplayInfo.Width / mainDisplayInfo.Density;
             double height = mainDisplayInfo.Height / mainDisplayInfo.Density;
 
-            Views.ShowHtmlPage sjCreatePopup = new Views.ShowHtmlPage(new Size(width * 0.95, height * 0.85), fb2k);
-            Application.Current.MainPage.ShowPopup(sjCreatePopup);
+            Views.ShowHtmlPage htmlPopup = new Views.ShowHtmlPage(new Size(width * 0.95, height * 0.85), html);
+            Application.Current.MainPage.ShowPopup(htmlPopup);
         }
         private async void GotoAsk(object obj)
         {
@@ -246,15 +246,15 @@ namespace App6Yao.ViewModels
         {
             if (UserInf.Role == 2 || UserInf.Role == 3)
             {
-                var learnMorePopup = new Views.FeedbackPage();
-                Application.Current.MainPage.ShowPopup(learnMorePopup); // 显示面板
+                var feedbackPopup = new Views.FeedbackPage();
+                Application.Current.MainPage.ShowPopup(feedbackPopup); // 显示面板
             }
         }
         /// <summary>
         /// Repeats the version check from InitAsync, but on user request and with feedback when
         /// already current.
         /// </summary>
-        private async void upapp(object obj)
+        private async void GoUpApp(object obj)
         {
             var result = await App.businessService.GetVersion();
             if (result != null)
@@ -269,8 +269,8 @@ namespace App6Yao.ViewModels
                     // 确保在主线程上显示弹窗
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        var learnMorePopup = new Views.UpApp();
-                        Application.Current.MainPage.ShowPopup(learnMorePopup);
+                        var upAppPopup = new Views.UpApp();
+                        Application.Current.MainPage.ShowPopup(upAppPopup);
                     });
 
                 }

@@ -76,10 +76,10 @@ namespace App6Yao.ViewModels
         }
         async Task InitAsync()
         {
-            var res=await App.businessService.GetGuaExample(_guaExampleId);
+            var example=await App.businessService.GetGuaExample(_guaExampleId);
             // The paid-interpretation option shows only while the reading has no conclusion yet; a
             // null reading throws here.
-            IsRgznVisible = string.IsNullOrEmpty(res.Conclusion);
+            IsRgznVisible = string.IsNullOrEmpty(example.Conclusion);
             var result = await App.businessService.GetVersion();
             if (result != null)
             {
@@ -120,11 +120,11 @@ namespace App6Yao.ViewModels
                 {
                    
                     // 支付宝支付逻辑
-                    var res = $"api/Ailpay/PayH5?guaId={_guaExampleId}&TotalAmount={totalAmount}";
+                    var route = $"api/Ailpay/PayH5?guaId={_guaExampleId}&TotalAmount={totalAmount}";
               
                     // The payment page opens in the external browser; the app does not wait for a
                     // payment result.
-                    await Microsoft.Maui.ApplicationModel.Launcher.OpenAsync(new Uri(StatisticalEntity.BaseUrl + res));
+                    await Microsoft.Maui.ApplicationModel.Launcher.OpenAsync(new Uri(StatisticalEntity.BaseUrl + route));
                     //给chat后台发消息
 
                     if (totalAmount > 60 && App.client != null)
@@ -148,10 +148,10 @@ namespace App6Yao.ViewModels
                     await _popup.CloseAsync(true, cts.Token);
                 }
             }
-            catch (Exception dd)
+            catch (Exception ex)
             {
                         
-                SentrySdk.CaptureException(dd);
+                SentrySdk.CaptureException(ex);
                 await Application.Current.MainPage.DisplayAlert(
                     App6Yao.Resources.Strings.AppResources. TipsText,
                    App6Yao.Resources.Strings.AppResources.支付出错,

@@ -39,7 +39,7 @@ namespace App6Yao.ViewModels
             }
         }
 
-        public ObservableCollection<KeyValuePair<string, string>> SunXiangItems
+        public ObservableCollection<KeyValuePair<string, string>> ShuXiangItems
         {
             get => _items;
             set
@@ -47,7 +47,7 @@ namespace App6Yao.ViewModels
                 if (_items != value)
                 {
                     _items = value;
-                    OnPropertyChanged(nameof(SunXiangItems));
+                    OnPropertyChanged(nameof(ShuXiangItems));
                 }
             }
         }
@@ -95,9 +95,9 @@ namespace App6Yao.ViewModels
                 { "猴", "8" }, { "鸡", "9" }, { "狗", "10" }, { "猪", "11" }
             };
 
-            SunXiangItems = new ObservableCollection<KeyValuePair<string, string>>(dictionary);
+            ShuXiangItems = new ObservableCollection<KeyValuePair<string, string>>(dictionary);
             // 设置默认选中项
-            SelectedItem = SunXiangItems.FirstOrDefault();
+            SelectedItem = ShuXiangItems.FirstOrDefault();
 
             // 如果需要默认选中特定项，可以这样设置：
             if (!string.IsNullOrEmpty(RequestEntity.shuxiang))
@@ -106,9 +106,9 @@ namespace App6Yao.ViewModels
                 {
                     if (int.TryParse(RequestEntity.shuxiang, out int index))
                     {
-                        if (index >= 0 && index < SunXiangItems.Count)  // 避免索引越界异常
+                        if (index >= 0 && index < ShuXiangItems.Count)  // 避免索引越界异常
                         {
-                            SelectedItem = SunXiangItems[index];
+                            SelectedItem = ShuXiangItems[index];
 
                         }
                     }
@@ -200,25 +200,25 @@ namespace App6Yao.ViewModels
                 // Otherwise the method falls through and returns "".
                 if (Microsoft.Maui.Storage.Preferences.Default.ContainsKey("UserName"))
                 {
-                    var eid1 = await App.businessService.SaveGua(RequestEntity);
-                    if (eid1 != null)
+                    var saved = await App.businessService.SaveGua(RequestEntity);
+                    if (saved != null)
                     {
                         // Status must parse as an integer, or the method throws into the catch
                         // below and returns "". Only a positive id counts as saved.
-                        int eid = int.Parse( eid1.Status );
+                        int eid = int.Parse( saved.Status );
                         if (eid > 0)
                         {
                             App.OnNumChanged();
                             // Signing in again reads the credits left now. While credits remain,
                             // the ask is recorded and one credit is spent before returning.
                             await App.AutoLogin();
-                            int s = App.user.Available;
+                            int available = App.user.Available;
                             if (isask)
                             {
-                                if (s > 0)
+                                if (available > 0)
                                 {
-                                    var uq1 = await App.businessService.UpExamplsAsk(eid);//易经简单问卦，独立
-                                    var u1 = await App.businessService.UpAvailable();
+                                    await App.businessService.UpExamplsAsk(eid);//易经简单问卦，独立
+                                    await App.businessService.UpAvailable();
                                     IsBusy = false;
                                     return $"Not_pay:{eid}";
                                 }
@@ -232,10 +232,10 @@ namespace App6Yao.ViewModels
                             {
                                 // A plain save also spends a credit when one is available. With
                                 // none left, it still returns Not_pay.
-                                if (s > 0)
+                                if (available > 0)
                                 {
-                                    var uq2 = await App.businessService.UpExamplsAsk(eid);
-                                    var u2 = await App.businessService.UpAvailable();
+                                    await App.businessService.UpExamplsAsk(eid);
+                                    await App.businessService.UpAvailable();
                                 }
                             }
                             IsBusy = false;

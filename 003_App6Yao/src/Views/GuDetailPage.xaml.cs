@@ -45,8 +45,8 @@ public partial class GuDetailPage : ContentPage
             yaoci = string.Join("<br/>", view.Yao);
         }
         await _viewModel.ExecuteLoadItemsCommand(itemId);
-        await _viewModel.uPRead(itemId, AdminId == 1 ? 1 : 0, 1);
-        await _viewModel.SetexampleId(req, example.IsShowConclusion, example.Conclusion);
+        await _viewModel.UpRead(itemId, AdminId == 1 ? 1 : 0, 1);
+        await _viewModel.SetExampleId(req, example.IsShowConclusion, example.Conclusion);
     }
 
     private async void Button_Clicked(object sender, EventArgs e)
@@ -70,27 +70,27 @@ public partial class GuDetailPage : ContentPage
         
         // 显示输入文本的对话框
         
-        string result1 = await DisplayPromptAsync("请输入内容", replyhint);
+        string content = await DisplayPromptAsync("请输入内容", replyhint);
         
         // 检查用户输入的文本是否为空
-        if (!string.IsNullOrEmpty(result1))
+        if (!string.IsNullOrEmpty(content))
         {
             // 创建一个新的反馈回复实体
-            ReplyguaEntity question = new ReplyguaEntity();
+            ReplyguaEntity reply = new ReplyguaEntity();
             
             // 设置反馈回复实体的相应属性
-            question.Guaid = ItemId;
-            question.IsRead = 1;
+            reply.Guaid = ItemId;
+            reply.IsRead = 1;
             // Who is 0 when AdminId is 1, otherwise 1.
-            question.Who = AdminId == 1 ? 0 : 1;
-            question.TheContent = result1;
-            question.AddTime = DateTime.Now; 
+            reply.Who = AdminId == 1 ? 0 : 1;
+            reply.TheContent = content;
+            reply.AddTime = DateTime.Now; 
             
             // 保存反馈回复实体
-            ReturnJson array = await App.businessService.SaveReplygua(question);
+            ReturnJson saved = await App.businessService.SaveReplygua(reply);
             
             // 如果保存成功，执行加载项目的命令
-            if (array.Status == "1")
+            if (saved.Status == "1")
             {
                 await _viewModel.ExecuteLoadItemsCommand(ItemId);
             }
@@ -99,12 +99,12 @@ public partial class GuDetailPage : ContentPage
             // recipient "1", role 1 to the reading's AdminId, and any other role sends nothing.
             if (StatisticalEntity.User.Role == 2)
             {
-                await App.SendMessageAsync("1",result1,ItemId.ToString());
+                await App.SendMessageAsync("1",content,ItemId.ToString());
             }
 
             if (StatisticalEntity.User.Role == 1)
             {
-                await App.SendMessageAsync(example.AdminId.ToString(), result1, ItemId.ToString());
+                await App.SendMessageAsync(example.AdminId.ToString(), content, ItemId.ToString());
             }
 
             
@@ -117,7 +117,7 @@ public partial class GuDetailPage : ContentPage
         // when the prompt was cancelled or left empty.
         if (status != PermissionStatus.Granted)
         {
-            var Postnotification = await Permissions.RequestAsync<Permissions.PostNotifications>();
+            await Permissions.RequestAsync<Permissions.PostNotifications>();
         }
         return;
     }

@@ -77,28 +77,28 @@ public partial class LoginPage : Popup
     }
     private async Task<bool> GetToken()
     {
-        bool r = false;
+        bool signedIn = false;
         var userName = entryUserName.Text;
-        var Password = entryPassword.Text;
-        if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(Password))
+        var password = entryPassword.Text;
+        if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(password))
         {
-            return r;
+            return signedIn;
         }
-        var t = await App.businessService.GetToken(userName, Password, "国内-安卓" );
-        if (t != null)
+        var user = await App.businessService.GetToken(userName, password, "国内-安卓" );
+        if (user != null)
         {
             Preferences.Default.Set("UserName", userName);
-            await SecureStorage.Default.SetAsync("Password", Password);
-            App.user = t;
-            if (t.Role != 3)
+            await SecureStorage.Default.SetAsync("Password", password);
+            App.user = user;
+            if (user.Role != 3)
             {
                 App.client = null;
                 //初始化站内信SignalR
                 await App.loginSignalRService();
             }            
-            r =true;
+            signedIn =true;
         }
-        return r;
+        return signedIn;
     }
 
     private async void Button_Clicked_1(object sender, EventArgs e)

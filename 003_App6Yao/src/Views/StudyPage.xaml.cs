@@ -78,9 +78,9 @@ public partial class StudyPage : ContentPage
         bool result = false;
         try
         {
-            var model = await App.AutoLogin();
+            var signedIn = await App.AutoLogin();
 
-            if (model)
+            if (signedIn)
             {
                 result = true;
             }
@@ -138,10 +138,10 @@ public partial class StudyPage : ContentPage
         {
             // Guests get the login popup; the callback passed in has an empty body, so a
             // successful login does not retry this action.
-            LoginPage src = new LoginPage(OnLoginSuccess);
+            LoginPage loginPopup = new LoginPage(OnLoginSuccess);
 
             //显示弹窗
-            App.Current.MainPage.ShowPopup(src);
+            App.Current.MainPage.ShowPopup(loginPopup);
         }
     }
     #endregion
@@ -199,10 +199,10 @@ public partial class StudyPage : ContentPage
         }
         else
         {
-            LoginPage src = new LoginPage(OnLoginSuccess);
+            LoginPage loginPopup = new LoginPage(OnLoginSuccess);
 
             //显示弹窗
-            App.Current.MainPage.ShowPopup(src);
+            App.Current.MainPage.ShowPopup(loginPopup);
         }
     }
     #endregion
