@@ -270,7 +270,7 @@ public class AppFlowTests
         await Run(async () =>
         {
             (form.Nickname, form.UserAnswer) = ("小王", Sum().ToString());
-            form.SaveUseriInfCommand.Execute(null);
+            form.SaveUserInfCommand.Execute(null);
             await Task.Yield();
         });
         await Until(() => LastAlert().Contains("保存 ✓"), "the details saved");

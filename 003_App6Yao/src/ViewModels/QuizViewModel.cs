@@ -226,11 +226,11 @@ namespace App6Yao.ViewModels
             {
                 // The index i comes from Options, so MultiSelected must be at least Options.Count
                 // long. UpdateQuestionType sizes it that way.
-                var selectedIndexes = CurrentQuestion.Options
+                var selectedKeys = CurrentQuestion.Options
                     .Where((_, i) => MultiSelected[i])
                     .Select(o => o.OptionKey)
                     .ToList();
-                question.UserAnswer = string.Join(",", selectedIndexes);
+                question.UserAnswer = string.Join(",", selectedKeys);
             }
         }
 

@@ -123,15 +123,15 @@ namespace App6Yao.ViewModels
             {
                 try
                 {
-                    string reMes = await SaveGua();
+                    string outcome = await SaveGua();
                     // "1" marks a failed validation that has already shown its own alert. It is
                     // not passed on to listeners.
-                    if (reMes == "1")
+                    if (outcome == "1")
                     {
                         return;
                     }
                     // 方法1：使用事件传递结果（推荐用于复杂场景）
-                    SaveCompleted?.Invoke(reMes);
+                    SaveCompleted?.Invoke(outcome);
                 }
                 catch (Exception ex)
                 {
@@ -146,7 +146,7 @@ namespace App6Yao.ViewModels
             }
         }
 
-        public static event App.GuaListRefreshHandler GuaListRefres;
+        public static event App.GuaListRefreshHandler GuaListRefresh;
 
         private async Task<string> SaveGua()
         {

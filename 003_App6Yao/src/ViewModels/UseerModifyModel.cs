@@ -11,14 +11,14 @@ namespace App6Yao.ViewModels
         public UseerModifyModel()
         {
             SaveUserPasswordCommand = new Command(async () => await SaveUserPassword());
-            SaveUseriInfCommand = new Command(async () => await SaveUseriInf());
+            SaveUserInfCommand = new Command(async () => await SaveUserInf());
             RefreshCaptchaCommand = new Command(async () => await LoadCaptcha());
             YszcCommand = new Command(ShowHtml);
             Load(App.user);
         }
 
         public Command SaveUserPasswordCommand { get; }
-        public Command SaveUseriInfCommand { get; }
+        public Command SaveUserInfCommand { get; }
         public Command RefreshCaptchaCommand { get; }
         public Command YszcCommand { get; }
 
@@ -86,7 +86,7 @@ namespace App6Yao.ViewModels
         }
 
         /// <summary>验证码只能用一次：表单无论收下与否，都换一个新的</summary>
-        private async Task SaveUseriInf()
+        private async Task SaveUserInf()
         {
             try
             {

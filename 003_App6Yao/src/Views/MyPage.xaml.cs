@@ -30,20 +30,20 @@ public partial class MyPage : ContentPage
 
     public async Task<bool> UserLoginGetToken()
     {
-        bool reslut = false;
+        bool result = false;
         try
         {
             //获取新token
 
-            bool response = await App.AutoLogin();
-            if (response)
+            bool signedIn = await App.AutoLogin();
+            if (signedIn)
             {
-                reslut = true;
+                result = true;
 
             }
             else
             {
-                reslut = false;
+                result = false;
             }
 
         }
@@ -56,6 +56,6 @@ public partial class MyPage : ContentPage
         }
 
 
-        return reslut;
+        return result;
     }
 }

@@ -28,16 +28,16 @@ public partial class QuizMyPage : ContentPage
         _viewModel.LoadQuizSessionAsync();
     }
 
-    private async void OnChaptersSelected(object sender, SelectionChangedEventArgs e)
+    private async void OnSessionSelected(object sender, SelectionChangedEventArgs e)
     {
-        if (e.CurrentSelection.FirstOrDefault() is QuizSessionEntity selectedChapter)
+        if (e.CurrentSelection.FirstOrDefault() is QuizSessionEntity selectedSession)
         {
             ((CollectionView)sender).SelectedItem = null;
 
 
             // The selected session's result is fetched before navigating, so the result page
             // receives a complete object.
-            var resultDto=await App.businessService.GetAnswer(selectedChapter.SessionId);
+            var resultDto=await App.businessService.GetAnswer(selectedSession.SessionId);
             var navigationParameters = new ShellNavigationQueryParameters
             {
                 { "result", resultDto}

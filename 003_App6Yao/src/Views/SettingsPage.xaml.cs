@@ -12,10 +12,10 @@ public partial class SettingsPage : ContentPage
        BindingContext= new SettingsModel();
         // Runs as async void from the constructor, so the permission prompt appears while the page
         // is being built. Exceptions in it are not observed here.
-        initi();
+        Init();
     }
 
-    async void initi()
+    async void Init()
     {
         var status = await Permissions.RequestAsync<Permissions.PostNotifications>();
         if (status == PermissionStatus.Granted)
