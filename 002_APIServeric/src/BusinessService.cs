@@ -52,7 +52,6 @@ namespace APIServeric
             request.ContentType = "application/json";
             // This is a GET with no body. The content type only labels the request.
             var result = await this.client.ExecuteAsyncGet<ReturnJson?>(request);
-            request = null;
             return result;
         }
 
@@ -99,7 +98,6 @@ namespace APIServeric
                 }
 
             }
-            request = null;
             return result;
         }
         /// <summary>
@@ -108,7 +106,6 @@ namespace APIServeric
         /// <returns></returns>
         public async Task<StatisticalEntity> GetStatistical()
         {
-            Dictionary<string, string> keyValues = new Dictionary<string, string>();
             BaseRequest request = new BaseRequest();
 
             request.Method = Method.Get;
@@ -116,7 +113,6 @@ namespace APIServeric
 
             var result = await this.client.ExecuteAsyncGet<StatisticalEntity>(request);
 
-            request = null;
             return result;
         }
         /// <summary>

@@ -100,10 +100,9 @@ namespace APIServeric
         }
 
         /// <summary>
-        /// bz_admin is a type parameter here, not a concrete type, so the caller chooses what the
-        /// reply is deserialized into.
+        /// The caller chooses through T what the reply is deserialized into.
         /// </summary>
-        public async Task<bz_admin?> LoginingApp<bz_admin>(BaseRequest baseRequest,string u,string p)
+        public async Task<T?> LoginingApp<T>(BaseRequest baseRequest,string userName,string password)
         {
             RestRequest request = new RestRequest(new Uri(apiUrl + baseRequest.Route), baseRequest.Method);
 
@@ -115,14 +114,14 @@ namespace APIServeric
             }
 
             // UserName and Password are added as request parameters in addition to any body.
-            request.AddParameter("UserName", u);
-            request.AddParameter("Password", p);
+            request.AddParameter("UserName", userName);
+            request.AddParameter("Password", password);
 
             var result = await client!.ExecuteAsync(request);
 
             if (result.StatusCode == HttpStatusCode.OK)
             {
-                bz_admin? obj = Newtonsoft.Json.JsonConvert.DeserializeObject<bz_admin>(result.Content!)!;
+                T? obj = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(result.Content!)!;
                 return obj;
             }
             return default;
