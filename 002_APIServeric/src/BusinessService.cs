@@ -377,7 +377,6 @@ namespace APIServeric
         /// <returns></returns>
         public async Task<GuaView> GetGuaView(ReqEntity entity)
         {
-            Dictionary<string, string> keyValues = new Dictionary<string, string>();
             string str = JsonConvert.SerializeObject(entity);
             BaseRequest request = new BaseRequest();
             request.Method = Method.Post;
