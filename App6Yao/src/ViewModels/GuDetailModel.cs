@@ -41,7 +41,6 @@ namespace App6Yao.ViewModels
             set { isRefreshing = value; OnPropertyChanged(nameof(IsRefreshing)); }
         }
         Entity.ReqEntity _reqEntity;
-        int _IsShowConclusion;
 
         string _strGuaConclusion;
         /// <summary>
@@ -58,13 +57,12 @@ namespace App6Yao.ViewModels
             IsRefreshing = false;
         }
         /// <summary>
-        /// Stores its arguments for RefreshItemsAsync, then shows either the given conclusion or a
-        /// queued-message placeholder until the service returns one.
+        /// Stores the request and the conclusion for RefreshItemsAsync, then shows either the given
+        /// conclusion or a queued-message placeholder until the service returns one.
         /// </summary>
         public async Task SetExampleId(Entity.ReqEntity reqEntity, int IsShowConclusion, string strGuaConclusion)
         {
             _reqEntity = reqEntity;
-            _IsShowConclusion = IsShowConclusion;
             _strGuaConclusion = strGuaConclusion;
             // guaId must be a decimal integer string; anything else throws FormatException here
             // before any state on screen changes.
